@@ -62,7 +62,7 @@ namespace Residuum {
                 /// Adds one edge in each direction, so calling this again for the same pair
                 /// duplicates both edges.
                 /// </summary>
-                public void AddNeighbor(Node neighbor, float weight) {
+                public void AddNeighbor(Node neighbor, float weight = 1) {
                     Edges.Add(new Edge(this, neighbor, weight));
                     neighbor.Edges.Add(new Edge(neighbor, this, weight));
                 }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Pathfinder;
+using static Residuum.Pathfinder;
 using Residuum.Structure;
 using UnityEngine;
 

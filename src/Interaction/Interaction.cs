@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Residuum.Interaction.Paradigms.Environment;
 using Residuum.Interaction.Paradigms.Hardware;
-using Residuum.Types;
 using Residuum.UI;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Pathfinder;
+using static Residuum.Pathfinder;
 using Residuum.Scene;
 using Residuum.UI;
 using UnityEngine;

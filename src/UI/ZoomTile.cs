@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Residuum.Research;
 using Residuum.Structure;
 using Residuum.Structure.Collector;
 using Residuum.Structure.Crafter;

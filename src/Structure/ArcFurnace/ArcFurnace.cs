@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Inventory = Residuum.Inventory.Inventory;
-using Type = Residuum.Inventory.Inventory.Type;
 
 namespace Residuum.Structure.ArcFurnace {
     public abstract class ArcFurnaceBase : Structure
@@ -16,9 +14,9 @@ namespace Residuum.Structure.ArcFurnace {
         public override bool IsConstructed { get; set; }
         public override Coroutine Construction { get; set; }
         
-        public override Dictionary<Type, int> ResourceCost => new()
+        public override Dictionary<Inventory.Type, int> ResourceCost => new()
         {
-            {Type.Dirt, 1}
+            {Inventory.Type.Dirt, 1}
         };
 
         public override int BufferSize => 0;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Residuum;
 using UnityEngine;
-using Inventory = Residuum.Inventory.Inventory;
-using Type = Residuum.Inventory.Inventory.Type;
 
 namespace Residuum.Structure.Collector {
     public class Quarry : Collector {
@@ -13,10 +11,10 @@ namespace Residuum.Structure.Collector {
         /// <summary>
         /// A new dictionary is built on each read, so callers may modify it freely.
         /// </summary>
-        public override Dictionary<Type, int> ResourceCost => new()
+        public override Dictionary<Inventory.Type, int> ResourceCost => new()
         {
-            { Type.Dirt, 500 }, 
-            { Type.Wood, 1000 }
+            { Inventory.Type.Dirt, 500 }, 
+            { Inventory.Type.Wood, 1000 }
         };
 
         public override float Health { get => 35; }
@@ -35,7 +33,7 @@ namespace Residuum.Structure.Collector {
             MaxInventory = 100;
             CollectionRate = 1;
             DelayTime = 1.25f;
-            GatheredResource = Type.Stone;
+            GatheredResource = Inventory.Type.Stone;
             MainCamera = Camera.main;
             
             // The last child named Canvas wins; if none exists WorldDisplay stays unset and the

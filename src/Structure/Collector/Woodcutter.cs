@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Residuum;
 using UnityEngine;
-using Type = Residuum.Inventory.Inventory.Type;
 
 namespace Residuum.Structure.Collector
 {
@@ -14,10 +13,10 @@ namespace Residuum.Structure.Collector
         /// <summary>
         /// A new dictionary is built on each read.
         /// </summary>
-        public override Dictionary<Type, int> ResourceCost => new()
+        public override Dictionary<Inventory.Type, int> ResourceCost => new()
         {
-            {Type.Dirt, 600},
-            {Type.Wood, 25}
+            {Inventory.Type.Dirt, 600},
+            {Inventory.Type.Wood, 25}
         };
 
         public override float Health { get => 30f; }
@@ -31,7 +30,7 @@ namespace Residuum.Structure.Collector
             MaxInventory = 50;
             CollectionRate = 2;
             DelayTime = 2.5f;
-            GatheredResource = Type.Wood;
+            GatheredResource = Inventory.Type.Wood;
             MainCamera = Camera.main;
             
             // No break, so a later child named Canvas replaces an earlier one.
