@@ -233,7 +233,7 @@ namespace Residuum.Scene
                 () => Residuum.IronPrefab = ironPrefab,
                 () => Residuum.ResiduumPrefab = residuumPrefab,
                 () => Residuum.StonePrefab = stonePrefab,
-                () => Residuum.WaterPrefab = nothingPrefab,
+                () => Residuum.WaterPrefab = waterPrefab,
                 () => Residuum.LeadPrefab = leadPrefab,
                 () => Residuum.ExtensionPrefab = extensionPrefab,
                 () => Residuum.WoodTurbinePrefab = woodTurbinePrefab,
@@ -400,10 +400,8 @@ namespace Residuum.Scene
                 // With 180 steps, the first step fills 1/180 and the last fills 1, which is
                 // exactly full.
                 loadingBarForeground.fillAmount = 1f / actions.Count * (i + 1);
-                // The text uses the zero-based i, so it reads one step behind the bar. With 180
-                // steps, the first frame shows "Loading (0/180)", and the frame before the scene
-                // change shows "Loading (178/180)".
-                loadingBarText.text = "Loading (" + i + "/" + actions.Count + ")";
+                // The text counts finished steps like the bar: "Loading (1/180)" after the first.
+                loadingBarText.text = "Loading (" + (i + 1) + "/" + actions.Count + ")";
                 // Yielding after each step spreads the work over one frame per action. That lets
                 // the bar and text redraw between steps. Without it, the whole list would run
                 // inside a single frame, and the screen would not update until loading finished.
