@@ -32,6 +32,7 @@ namespace Residuum.Scene
         
         private void Start()
         {
+            interaction = GetComponent<Interaction.Interaction>();
             if (Residuum.DebugMode)
             {
                 debugMenu.SetActive(true);

@@ -370,7 +370,7 @@ namespace Residuum.UI
                         // building. Extensions get no Construct option.
                         options.Add("Construct", () =>
                         {
-                            TaskQueue.CreateTask(Task.TaskTypes.ConstructBuilding, tile, 1, 0, Inventory.Type.Dirt, tile.StructureType);
+                            TaskQueue.CreateTask(Task.TaskTypes.ConstructBuilding, tile, tile.structure.ResourceCost.Count, 0, Inventory.Type.Dirt, tile.StructureType, false, tile.structure.ResourceCost);
                         });
                     }
                     if (Residuum.DebugMode)
