@@ -56,6 +56,7 @@ namespace UnityEngine
         internal readonly Stack<IEnumerator> stack = new();
         internal object waitingOn;
         internal long yieldedAt;
+        internal int yieldedFrame;
         internal bool done;
     }
 
@@ -110,7 +111,7 @@ namespace UnityEngine
             foreach (var go in Objects.ToList()) AwakeTree(go);
         }
 
-        /// <summary>Destroys every object but the assets.</summary>
+        /// <summary>Destroys every object but the assets, and forgets a quit.</summary>
         public static void Reset()
         {
             foreach (var go in Objects.Where(g => g.transform.parent is null).ToList()) DestroyNow(go);
@@ -118,6 +119,7 @@ namespace UnityEngine
             DestroyQueue.Clear();
             _pendingScene = null;
             PointerOver = null;
+            Quitting = false;
         }
 
         /// <summary>Marks a prefab's hierarchy as an asset: never updated or found, kept across scenes.</summary>
@@ -259,16 +261,19 @@ namespace UnityEngine
             return coroutine;
         }
 
-        private static bool Ready(Coroutine c)
+        /// <summary>
+        /// Fixed-update and end-of-frame waits end at the next such phase; every other wait is
+        /// checked after Update, at the earliest on the next frame.
+        /// </summary>
+        private static bool Ready(Coroutine c) => c.waitingOn switch
         {
-            if (c.yieldedAt >= _tick) return false;
-            return c.waitingOn switch
-            {
-                Coroutine other => other.done,
-                WaitForSeconds w => Time.time >= w.seconds,
-                _ => true
-            };
-        }
+            WaitForFixedUpdate or WaitForEndOfFrame => c.yieldedAt < _tick,
+            _ when c.yieldedFrame >= Time.frameCount => false,
+            Coroutine other => other.done,
+            WaitForSeconds w => Time.time >= w.seconds,
+            CustomYieldInstruction custom => !custom.keepWaiting,
+            _ => true
+        };
 
         private static void Resume(Func<Coroutine, bool> phase)
         {
@@ -300,7 +305,7 @@ namespace UnityEngine
                     continue;
                 }
                 var current = top.Current;
-                if (current is IEnumerator nested)
+                if (current is IEnumerator nested and not CustomYieldInstruction)
                 {
                     c.stack.Push(nested);
                     continue;
@@ -308,6 +313,7 @@ namespace UnityEngine
                 // WaitForSeconds is stored as the time it ends.
                 c.waitingOn = current is WaitForSeconds w ? new WaitForSeconds(Time.time + w.seconds) : current;
                 c.yieldedAt = _tick;
+                c.yieldedFrame = Time.frameCount;
                 return;
             }
         }
