@@ -9,15 +9,16 @@ namespace Residuum.UI
     public static class NotificationHandler
     {
         /// <summary>
-        /// Looked up once on first use of the class; if no tagged object exists then, Notify does
-        /// nothing.
+        /// Looked up on first use of the class and again once a scene load has destroyed it; while
+        /// no active tagged object exists, Notify does nothing.
         /// </summary>
-        private static readonly GameObject TextParent = GameObject.FindWithTag("NotificationText");
-        public static readonly Animator Animator = TextParent ? TextParent.GetComponent<Animator>() : null;
+        private static GameObject TextParent = GameObject.FindWithTag("NotificationText");
+        public static Animator Animator = TextParent ? TextParent.GetComponent<Animator>() : null;
         private static readonly int NotifyTrigger = Animator.StringToHash("Notify");
         
         public static void Notify(string text)
         {
+            if (!TextParent) Animator = (TextParent = GameObject.FindWithTag("NotificationText")) ? TextParent.GetComponent<Animator>() : null;
             if (!TextParent) return;
             TextParent.SetActive(true);
             TextParent.transform.GetComponentInChildren<TextMeshProUGUI>().text = text;
