@@ -28,6 +28,12 @@ namespace Residuum.Scene
             // This cap only takes effect because vSync is disabled on the line above. While
             // vSyncCount is nonzero, Unity ignores targetFrameRate.
             Application.targetFrameRate = 144;
+            // The static tables are reloaded for every game, not only by the loading scene, so a
+            // game started after Save & Exit keeps nothing of the last one.
+            Research.ReloadDictionaries();
+            PuppetMaster.ReloadDictionaries();
+            Factory.ReloadDictionaries();
+            TaskQueue.ReloadLists();
         }
         
         private void Start()
