@@ -9,11 +9,12 @@ namespace Residuum.UI
     public static class NotificationHandler
     {
         /// <summary>
-        /// Looked up once on first use of the class; if no tagged object exists then, Notify does
-        /// nothing.
+        /// Looked up on first use and again once the object is gone, as after a scene change; if no
+        /// tagged object exists then, Notify does nothing.
         /// </summary>
-        private static readonly GameObject TextParent = GameObject.FindWithTag("NotificationText");
-        public static readonly Animator Animator = TextParent ? TextParent.GetComponent<Animator>() : null;
+        private static GameObject _textParent;
+        private static GameObject TextParent => _textParent ? _textParent : _textParent = GameObject.FindWithTag("NotificationText");
+        public static Animator Animator => TextParent ? TextParent.GetComponent<Animator>() : null;
         private static readonly int NotifyTrigger = Animator.StringToHash("Notify");
         
         public static void Notify(string text)
