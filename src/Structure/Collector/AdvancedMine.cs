@@ -40,9 +40,11 @@ namespace Residuum.Structure.Collector
             }
 
             // The icon is the sprite of the resource structure mapped from GatheredResource, so
-            // that resource needs an entry in TypeConversion.
-            WorldDisplay.transform.GetChild(1).GetChild(0).GetChild(0).GetComponent<Image>().sprite =
-                Factory.CreateStructure(Tile.Inventory.TypeConversion[GatheredResource]).MakeStructure().Sprite;
+            // that resource needs an entry in TypeConversion. A restored tile runs this before
+            // Tile.Start has made its inventory; Tile.Start runs it again afterwards.
+            if (Tile.Inventory != null)
+                WorldDisplay.transform.GetChild(1).GetChild(0).GetChild(0).GetComponent<Image>().sprite =
+                    Factory.CreateStructure(Tile.Inventory.TypeConversion[GatheredResource]).MakeStructure().Sprite;
 
             if (GatheredResource == Inventory.Type.Lead)
             {

@@ -37,8 +37,11 @@ namespace Residuum.Structure.Collector
                 }
             }
 
-            WorldDisplay.transform.GetChild(1).GetChild(0).GetChild(0).GetComponent<Image>().sprite =
-                Factory.CreateStructure(Tile.Inventory.TypeConversion[GatheredResource]).MakeStructure().Sprite;
+            // A restored tile runs this before Tile.Start has made its inventory; Tile.Start runs it
+            // again afterwards.
+            if (Tile.Inventory != null)
+                WorldDisplay.transform.GetChild(1).GetChild(0).GetChild(0).GetComponent<Image>().sprite =
+                    Factory.CreateStructure(Tile.Inventory.TypeConversion[GatheredResource]).MakeStructure().Sprite;
 
             // Only Iron and Gold change the ore material here. Other resources keep the prefab's
             // own material.
