@@ -189,7 +189,8 @@ namespace Residuum.UI
         private void CheckForConstruction(Tile t)
         {
             // Checks the prefab's renderer alpha and sets IsConstructed once it reaches 1. It
-            // never clears the flag.
+            // never clears the flag. A structure restored this way never ran Build, so its world
+            // display is taken from the prefab's Canvas here.
             if (t.structure.IsConstructed) return;
             else if (t.structure.InstantiatedPrefab.transform.childCount == 0)
             {
@@ -208,6 +209,7 @@ namespace Residuum.UI
                     }
                 }
             }
+            if (t.structure.IsConstructed) t.structure.WorldDisplay = t.structure.InstantiatedPrefab.transform.Find("Canvas")?.gameObject;
         }
 
         private void Update()
