@@ -1,0 +1,140 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+using Residuum.Structure;
+using Residuum.Structure.Collector;
+using Residuum.Structure.Research;
+using UnityEngine;
+using Xunit;
+
+namespace Residuum.Tests
+{
+    /// <summary>Save &amp; Exit, Load Game within one run and across runs, and the save file itself.</summary>
+    public class SaveLoadTests
+    {
+        [Serializable]
+        public class Foreign
+        {
+            public int value;
+        }
+
+        private static readonly string[] PlaceTheNode = { "frames 5", "press 960 540", "release", "wait 1" };
+
+        private static T At<T>(int i, int j) where T : Structure.Structure =>
+            (T)Factory.TilesWithStructures.Single(pair => pair.Key.position == new Vector2(i, j)).Value;
+
+        /// <summary>"I J" of the n-th empty tile of the placed node (resources spread at random).</summary>
+        private static string Empty(int n)
+        {
+            var tile = Session.Find<Interaction.Interaction>("Main").nodes.Last().tiles.SelectMany(column => column)
+                .Where(t => t.StructureType == Structure.Structure.Type.Nothing).ElementAt(n);
+            return tile.position.x + " " + tile.position.y;
+        }
+
+        /// <summary>A debug game: the node placed, a minion, a thinking spot on the first empty tile and a mine on the residuum that wait for their work.</summary>
+        private static Session PlayThenSaveAndExit()
+        {
+            var session = Session.NewGame(debug: true);
+            session.Run(PlaceTheNode);
+            session.Run("tap tile 4 4", "wait 2", "press zoom 4 4", "drag Incubate", "release", "wait 1",
+                "press zoom " + Empty(0), "drag Build", "release", "frames 2", "click ThinkingSpotButton", "wait 3",
+                "tap tile 4 4", "wait 2", "press zoom 7 7", "drag Collect", "release", "frames 2", "click Mine2Button", "wait 3");
+            Assert.NotEmpty(TaskQueue.Tasks);
+            session.Run("click Save & Exit");
+            Assert.True(File.Exists(Data.SavePath));
+            return session.Until("menu");
+        }
+
+        [Fact]
+        public void SaveAndExitThenLoadGameInTheSameRun()
+        {
+            var session = PlayThenSaveAndExit();
+            session.Run("frames 5", "click Load Game");
+            session.Until("main").Run("frames 2");
+            Assert.False(Residuum.DebugMode);
+            Assert.Single(Session.Find<Interaction.Interaction>("Main").placeableNodes);
+            Assert.Empty(TaskQueue.Tasks);
+            Assert.Empty(PuppetMaster.Minions);
+
+            var output = session.Run(PlaceTheNode);
+            output += session.Run("tap tile 4 4", "wait 2");
+            Assert.All(Research.UnlockedTech.Values, Assert.True);
+            Assert.Equal(int.MaxValue, Pool.instance.Tile.Inventory.ItemValue[Inventory.Type.Stone]);
+            Assert.True(At<AdvancedMine>(7, 7).IsConstructed);
+            var spot = (ThinkingSpot)Factory.TilesWithStructures.Values.Single(structure => structure is ThinkingSpot);
+            Assert.True(spot.IsConstructed);
+            Assert.NotNull(spot.WorldDisplay);
+
+            output += session.Run("press zoom 4 4", "drag Incubate", "release", "wait 1", "press zoom 4 4", "drag Incubate", "release", "frames 2");
+            Assert.Single(PuppetMaster.Minions);
+            Assert.Contains("Notification Text: The pool has too many minions already.", session.Run("texts"));
+            output += session.Run("press zoom " + Empty(0), "drag Build", "release", "frames 2", "click DirtWallButton", "wait 20");
+            Assert.True(Factory.TilesWithStructures.Values.Single(structure => structure is Structure.Wall.DirtWall).IsConstructed);
+            Assert.DoesNotContain("Exception", output);
+        }
+
+        [Fact]
+        public void LoadGameInTheNextRunThenNewGameStartsFresh()
+        {
+            PlayThenSaveAndExit();
+            var session = new Session().Until("menu");
+            session.Run("frames 5", "click Load Game");
+            session.Until("main").Run(PlaceTheNode);
+            var output = session.Run("tap tile 4 4", "wait 2");
+            Assert.True(Factory.TilesWithStructures.Values.Single(structure => structure is ThinkingSpot).IsConstructed);
+            Assert.All(Research.UnlockedTech.Values, Assert.True);
+            Assert.Equal(int.MaxValue, Pool.instance.Tile.Inventory.ItemValue[Inventory.Type.Dirt]);
+            Assert.DoesNotContain("Exception", output);
+
+            session.Run("click Save & Exit");
+            session.Until("menu").Run("frames 5", "click New Game");
+            Assert.False(File.Exists(Data.SavePath));
+            session.Until("main").Run(PlaceTheNode);
+            Assert.Equal(4, Research.UnlockedTech.Count(tech => tech.Value));
+            Assert.Equal(0, Pool.instance.Tile.Inventory.ItemValue[Inventory.Type.Dirt]);
+            Assert.DoesNotContain(Factory.TilesWithStructures.Values, structure => structure is ThinkingSpot);
+        }
+
+        [Fact]
+        public void TheBinderRefusesTypesFromOutsideTheGame()
+        {
+            var session = new Session().Until("menu");
+            Write(new Foreign { value = 1 });
+            session.Run("frames 5");
+            var output = session.Run("click Load Game", "frames 2");
+            Assert.Contains("SerializationException: Unexpected type in save file: " + typeof(Foreign).FullName, output);
+
+            // A collection from the core library is refused when it carries a type from outside.
+            Write(new List<ArrayList> { new ArrayList() });
+            Assert.Throws<SerializationException>(() => Data.Load());
+            Write(new List<Foreign> { new Foreign() });
+            Assert.Throws<SerializationException>(() => Data.Load());
+            Data.Delete();
+        }
+
+        [Fact]
+        public void InventoryDataRoundTrip()
+        {
+            var inventory = new Inventory();
+            inventory.ReloadDictionaries();
+            foreach (var type in inventory.ItemValue.Keys.ToList())
+                inventory.ItemValue[type] = 100 + (int)type * 7;
+
+            var restored = new Data.SaveGame.InventoryData(inventory).Deserialize();
+            Assert.Equal(inventory.ItemValue.OrderBy(pair => pair.Key), restored.ItemValue.OrderBy(pair => pair.Key));
+            Assert.Empty(new Data.SaveGame.InventoryData(new Inventory()).Deserialize().ItemValue);
+        }
+
+        private static void Write(object graph)
+        {
+            using var stream = new FileStream(Data.SavePath, FileMode.Create);
+#pragma warning disable SYSLIB0011
+            new BinaryFormatter().Serialize(stream, graph);
+#pragma warning restore SYSLIB0011
+        }
+    }
+}
