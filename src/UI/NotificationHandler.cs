@@ -9,16 +9,16 @@ namespace Residuum.UI
     public static class NotificationHandler
     {
         /// <summary>
-        /// Looked up on first use of the class and again once a scene load has destroyed it; while
-        /// no active tagged object exists, Notify does nothing.
+        /// Looked up on first use and again once the object is gone, as after a scene change; if no
+        /// tagged object exists then, Notify does nothing.
         /// </summary>
-        private static GameObject TextParent = GameObject.FindWithTag("NotificationText");
-        public static Animator Animator = TextParent ? TextParent.GetComponent<Animator>() : null;
+        private static GameObject _textParent;
+        private static GameObject TextParent => _textParent ? _textParent : _textParent = GameObject.FindWithTag("NotificationText");
+        public static Animator Animator => TextParent ? TextParent.GetComponent<Animator>() : null;
         private static readonly int NotifyTrigger = Animator.StringToHash("Notify");
         
         public static void Notify(string text)
         {
-            if (!TextParent) Animator = (TextParent = GameObject.FindWithTag("NotificationText")) ? TextParent.GetComponent<Animator>() : null;
             if (!TextParent) return;
             TextParent.SetActive(true);
             TextParent.transform.GetComponentInChildren<TextMeshProUGUI>().text = text;
