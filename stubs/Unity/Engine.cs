@@ -115,6 +115,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var go in Objects.Where(g => g.transform.parent is null).ToList()) DestroyNow(go);
+            Compact();
             Coroutines.Clear();
             DestroyQueue.Clear();
             _pendingScene = null;
@@ -129,6 +130,13 @@ namespace UnityEngine
             Objects.Remove(root);
             foreach (var c in root.components) if (c is MonoBehaviour mb) Behaviours.Remove(mb);
             foreach (Transform child in root.transform) Asset(child.gameObject);
+        }
+
+        /// <summary>Drops destroyed objects from the lists in one pass.</summary>
+        private static void Compact()
+        {
+            Objects.RemoveAll(g => g.destroyed);
+            Behaviours.RemoveAll(b => b.destroyed);
         }
 
         internal static IEnumerable<GameObject> Live() => Objects.Where(g => !g.destroyed);
@@ -243,6 +251,7 @@ namespace UnityEngine
 
             foreach (var obj in DestroyQueue.ToList()) DestroyNow(obj);
             DestroyQueue.Clear();
+            Compact();
             Input.EndFrame();
             if (_pendingScene != null) LoadScene(_pendingScene);
         }
@@ -326,20 +335,14 @@ namespace UnityEngine
                 foreach (Transform child in go.transform) DestroyNow(child.gameObject);
                 go.transform._parent?.children.Remove(go.transform);
                 go.transform._parent = null;
-                foreach (var c in go.components)
-                {
-                    c.destroyed = true;
-                    if (c is MonoBehaviour mb) Behaviours.Remove(mb);
-                }
+                foreach (var c in go.components) c.destroyed = true;
                 go.destroyed = true;
-                Objects.Remove(go);
                 if (PointerOver == go) PointerOver = null;
             }
             else if (obj is Component c and not Transform)
             {
                 c.gameObject.components.Remove(c);
                 c.destroyed = true;
-                if (c is MonoBehaviour mb) Behaviours.Remove(mb);
             }
             else if (obj is not Component)
             {
