@@ -227,10 +227,12 @@ namespace Residuum
             int numToMove = 0, IEnumerator callback = null)
         {
             _collecting = true;
+            // A smelter keeps its refined output apart from its input, so that is what is taken.
+            var inventory = tile.structure is SmelterBase smelter ? smelter.smelterInv : tile.Inventory;
 
             // With all set, the count is read from the tile at start, so items added later are not
             // taken.
-            if (all) numToMove = tile.Inventory.ItemValue[typeToMove];
+            if (all) numToMove = inventory.ItemValue[typeToMove];
             // storeInPool overrides any callback given.
             if (storeInPool) callback = Store(PuppetMaster.PoolTile, typeToMove);
 
@@ -250,7 +252,7 @@ namespace Residuum
                 yield return new WaitForSecondsRealtime(1f / itemsToCollectPerSecond);
                 // Running out aborts the task: the player is told what is missing, looping is
                 // stopped and what was carried goes back to the same tile.
-                if (tile.Inventory.ItemValue[typeToMove] <= 0)
+                if (inventory.ItemValue[typeToMove] <= 0)
                 {
                     var resourceNotification = "";
                     if (CurrentTask.Type == Task.TaskTypes.ConstructBuilding)
@@ -291,7 +293,7 @@ namespace Residuum
                     yield break;
                 }
 
-                tile.Inventory.ItemValue[typeToMove]--;
+                inventory.ItemValue[typeToMove]--;
                 _inventory.ItemValue[typeToMove]++;
                 numToMove--;
             }
