@@ -1,0 +1,260 @@
+using System.Linq;
+using Residuum.Structure.Smelter;
+using Residuum.UI;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Residuum.Tests
+{
+    /// <summary>Research, the pool's resources menu, smelting and the crafting menu.</summary>
+    public class ResearchSmeltingTests
+    {
+        private static readonly int IsDenied = Animator.StringToHash("IsDenied");
+        private static readonly int IsAccepted = Animator.StringToHash("IsAccepted");
+
+        /// <summary>A new game with its node placed, the zoom overlay open and (if asked) a minion incubated.</summary>
+        private static Session Start(bool debug, bool minion = true)
+        {
+            var session = Session.NewGame(debug);
+            session.Run("press 960 540", "release", "tap tile 4 4", "wait 2");
+            if (minion) session.Run(Option(PuppetMaster.PoolTile, "Incubate"));
+            return session;
+        }
+
+        private static string[] Option(Tile tile, string option) =>
+            new[] { $"press zoom {tile.position.x} {tile.position.y}", "drag " + option, "release" };
+
+        private static Tile EmptyTile() => Session.Find<Interaction.Interaction>("Main").nodes.Last().tiles
+            .SelectMany(column => column).First(tile => tile.StructureType == Structure.Structure.Type.Nothing);
+
+        /// <summary>
+        /// Places a building through the building menu. Its cost is put on the tile as if minions had
+        /// carried it there (construction is another issue's job), and the minion walks over to finish it.
+        /// </summary>
+        private static Tile Build(Session session, string type)
+        {
+            var tile = EmptyTile();
+            session.Run(Option(tile, "Build"));
+            session.Run("click " + type + "Button", "wait 2");
+            var minion = GameObject.Find("Minions").transform.GetChild(0).GetComponent<Minion>();
+            minion.StopAllCoroutines();
+            minion.CurrentTask = null;
+            TaskQueue.Tasks.Clear();
+            foreach (var cost in tile.structure.ResourceCost) tile.Inventory.ItemValue[cost.Key] = cost.Value;
+            minion.MoveTo(tile);
+            Until(session, () => tile.structure.IsConstructed);
+            session.Run("tap tile 4 4", "wait 2");
+            return tile;
+        }
+
+        /// <summary>Runs game seconds until the condition holds, at most a minute.</summary>
+        private static void Until(Session session, System.Func<bool> condition)
+        {
+            for (var i = 0; i < 60 && !condition(); i++) session.Run("wait 1");
+            Assert.True(condition());
+        }
+
+        private static string[] Lines(string output) => output.Split('\n').Select(line => line.TrimEnd('\r')).ToArray();
+
+        private static TMPro.TextMeshProUGUI NotificationText =>
+            Session.Find<ZoomOverlay>("Zoom Overlay").notificationPopup.transform.GetChild(0).GetComponent<TMPro.TextMeshProUGUI>();
+
+        private static string Notification => NotificationText.gameObject.activeInHierarchy ? NotificationText.text : "";
+
+        [Fact]
+        public void ResearchOnAThinkingSpotUnlocksATechnologyAndItsBuilding()
+        {
+            var session = Start(debug: false);
+            var pool = PuppetMaster.PoolTile.Inventory.ItemValue;
+            pool[Inventory.Type.Dirt] = 50;
+            var spot = Build(session, "ThinkingSpot");
+            pool[Inventory.Type.ResiduumMaterial] = 10;
+
+            session.Run(Option(spot, "Research"));
+            var shown = Lines(session.Run("click Walls1", "texts"));
+            Assert.Contains("Research Name: Walls1", shown);
+            Assert.Contains("Research Cost: 10", shown);
+            Assert.Contains("Research Description: Unlocks Walls1.", shown);
+            Assert.Contains("Discover Text: Discover", shown);
+
+            Assert.Contains("Discover Text: Discovered", Lines(session.Run("click Discover", "texts")));
+            Assert.True(Research.UnlockedTech[Research.Technologies.Walls1]);
+            Assert.Equal(0, pool[Inventory.Type.ResiduumMaterial]);
+
+            // The research layout turns upright with the screen and back.
+            var menu = GameObject.Find("Research Menu");
+            session.Run("screen 1080 1920", "wait 0.1");
+            Assert.Null(menu.GetComponent<HorizontalLayoutGroup>());
+            Assert.NotNull(menu.GetComponent<VerticalLayoutGroup>());
+            session.Run("screen 1920 1080", "wait 0.1");
+            Assert.Null(menu.GetComponent<VerticalLayoutGroup>());
+            Assert.True(menu.GetComponent<HorizontalLayoutGroup>().reverseArrangement);
+
+            session.Run("click Close", "wait 2", "tap tile 4 4", "wait 2");
+            session.Run(Option(EmptyTile(), "Build"));
+            Assert.NotNull(GameObject.Find("DirtWallButton"));
+        }
+
+        [Fact]
+        public void DiscoverIsDeniedWhileAPrerequisiteIsLockedOrResiduumIsShort()
+        {
+            var session = Start(debug: false, minion: false);
+            var pool = PuppetMaster.PoolTile.Inventory.ItemValue;
+            Session.Find<ZoomOverlay>("Zoom Overlay").researchMenu.SetActive(true);
+            session.Run("frames 1");
+
+            pool[Inventory.Type.ResiduumMaterial] = 100;
+            session.Run("click Woodcutter", "click Discover");
+            Assert.True(Session.Find<Animator>("Woodcutter").GetBool(IsDenied));
+            Assert.False(Research.UnlockedTech[Research.Technologies.Woodcutter]);
+            Assert.Equal(100, pool[Inventory.Type.ResiduumMaterial]);
+
+            pool[Inventory.Type.ResiduumMaterial] = 9;
+            session.Run("click Walls1", "click Discover");
+            var walls = Session.Find<Animator>("Walls1");
+            Assert.True(walls.GetBool(IsDenied));
+            Assert.False(Research.UnlockedTech[Research.Technologies.Walls1]);
+            Assert.Equal(9, pool[Inventory.Type.ResiduumMaterial]);
+
+            // Exactly the cost is enough.
+            pool[Inventory.Type.ResiduumMaterial] = 10;
+            session.Run("click Discover");
+            Assert.True(walls.GetBool(IsAccepted));
+            Assert.True(Research.UnlockedTech[Research.Technologies.Walls1]);
+            Assert.Equal(0, pool[Inventory.Type.ResiduumMaterial]);
+        }
+
+        [Fact]
+        public void ResourcesShowsTheElevenAmountsWhileOpen()
+        {
+            var session = Start(debug: false, minion: false);
+            session.Run(Option(PuppetMaster.PoolTile, "Resources"));
+            var shown = Lines(session.Run("texts"));
+            Assert.Equal(11, shown.Count(line => line.EndsWith(" Amount: 0")));
+
+            PuppetMaster.PoolTile.Inventory.ItemValue[Inventory.Type.Dirt] = 7;
+            session.Run("wait 0.1", "click Dust");
+            Assert.Contains("Dirt Amount: 7", Lines(session.Run("texts")));
+            // Not opened for smelting: the item buttons do nothing.
+            Assert.Equal("", Notification);
+            Assert.NotNull(GameObject.Find("Pool Menu"));
+
+            session.Run("click Close", "wait 2");
+            Assert.Null(GameObject.Find("Pool Menu"));
+        }
+
+        [Fact]
+        public void RefineryRefinesWhatAMinionBringsAndStoresTheOutputInThePool()
+        {
+            var session = Start(debug: true);
+            var tile = Build(session, "Smelter1");
+            var smelter = (SmelterBase)tile.structure;
+            var pool = PuppetMaster.PoolTile.Inventory.ItemValue;
+            pool[Inventory.Type.Iron] = 100;
+
+            session.Run(Option(tile, "Refine"));
+            Assert.Contains("Smelt Dust: 0", Lines(session.Run("texts")));
+            session.Run("click Smelt Input", "click Iron");
+            Assert.Null(GameObject.Find("Pool Menu"));
+            Assert.Equal(Inventory.Type.Iron, smelter.selectedResource);
+            Until(session, () => TaskQueue.Tasks.Count == 0 && tile.Inventory.ItemValue[Inventory.Type.Iron] == 10);
+            Assert.Equal(90, pool[Inventory.Type.Iron]);
+            Assert.Equal(10, tile.Inventory.ItemValue[Inventory.Type.Iron]);
+
+            // Dust keeps coming until the refinery is full; then the rest goes back.
+            session.Run(Option(tile, "Fuel"));
+            Until(session, () => Notification == "That refinery is full.");
+            Assert.Equal(smelter.maxInventory, tile.Inventory.ItemValue[Inventory.Type.Dust]);
+            var input = tile.Inventory.ItemValue[Inventory.Type.Iron];
+            var output = smelter.smelterInv.ItemValue[Inventory.Type.Iron];
+            Assert.True(input < 10);
+            Assert.Equal(2 * (10 - input), output);
+            var shown = Lines(session.Run("texts"));
+            Assert.Contains("Smelt Dust: " + smelter.maxInventory, shown);
+            Assert.Contains("Smelt Input Amount: " + input, shown);
+            Assert.Contains("Smelt Output Amount: " + output, shown);
+
+            session.Run(Option(tile, "Store"));
+            Until(session, () => pool[Inventory.Type.Iron] > 90 && TaskQueue.Tasks.Count == 0);
+            session.Run("wait 3");
+            var stored = pool[Inventory.Type.Iron] - 90;
+            Assert.True(stored >= output);
+            Assert.Equal(2 * (10 - tile.Inventory.ItemValue[Inventory.Type.Iron]), stored + smelter.smelterInv.ItemValue[Inventory.Type.Iron]);
+        }
+
+        [Fact]
+        public void SmelterPaysOneDustPerFiveItemsAndAPoweredOneNeedsPowerInstead()
+        {
+            var session = Start(debug: true);
+            var tile = Build(session, "Smelter1");
+            var smelter = (SmelterBase)tile.structure;
+            var inventory = tile.Inventory.ItemValue;
+            smelter.selectedResource = Inventory.Type.Iron;
+            inventory[Inventory.Type.Iron] = 6;
+            inventory[Inventory.Type.Dust] = 1;
+            // One item at once, then one every 8 s: five by 32 s, and the Dust is spent.
+            session.Run("wait 33");
+            Assert.Equal(1, inventory[Inventory.Type.Iron]);
+            Assert.Equal(10, smelter.smelterInv.ItemValue[Inventory.Type.Iron]);
+            Assert.Equal(0, inventory[Inventory.Type.Dust]);
+            session.Run("wait 9");
+            Assert.Equal(1, inventory[Inventory.Type.Iron]);
+
+            var advancedTile = Build(session, "Smelter2");
+            var advanced = (SmelterBase)advancedTile.structure;
+            advanced.selectedResource = Inventory.Type.Iron;
+            advancedTile.Inventory.ItemValue[Inventory.Type.Iron] = 2;
+            session.Run("wait 1");
+            Assert.Equal(0, advanced.smelterInv.ItemValue[Inventory.Type.Iron]);
+            advanced.IsPowered = true;
+            session.Run("wait 4.1");
+            Assert.Equal(0, advancedTile.Inventory.ItemValue[Inventory.Type.Iron]);
+            Assert.Equal(4, advanced.smelterInv.ItemValue[Inventory.Type.Iron]);
+
+            // Its menu has no fuel slot.
+            session.Run(Option(advancedTile, "Refine"));
+            Assert.DoesNotContain(Lines(session.Run("texts")), line => line.StartsWith("Smelt Dust"));
+        }
+
+        [Fact]
+        public void CraftOnACraftingStationOpensTheCraftingMenu()
+        {
+            var session = Start(debug: true);
+            var tile = Build(session, "Crafter1");
+            session.Run(Option(tile, "Craft"));
+            Assert.NotNull(GameObject.Find("Crafting Menu"));
+        }
+
+        [Fact]
+        public void PoolMenuRefusesAlloysDustAndResiduumAndSendsARawResource()
+        {
+            var session = Start(debug: true, minion: false);
+            var alloy = Session.Find<ZoomOverlay>("Zoom Overlay").alloySmeltMenu;
+            // Nothing in the game opens the alloy menu.
+            alloy.SetActive(true);
+            session.Run("frames 1", "click Alloy Input 1");
+            foreach (var (type, notice) in new[]
+                     {
+                         ("Dust", "You cannot refine Dust as it is too unstable."),
+                         ("ResiduumMaterial", "You cannot refine Residuum. It needs to be brewed into a finer form."),
+                         ("Morrowium", "You cannot refine an alloy as it is already in it's purest form."),
+                         ("Kokium", "You cannot refine an alloy as it is already in it's purest form."),
+                         ("Magisteel", "You cannot refine an alloy as it is already in it's purest form."),
+                     })
+            {
+                NotificationText.text = "";
+                session.Run("click " + type);
+                Assert.Equal(notice, Notification);
+                Assert.NotNull(GameObject.Find("Pool Menu"));
+            }
+
+            session.Run("click Iron");
+            Assert.Null(GameObject.Find("Pool Menu"));
+            var images = alloy.GetComponent<AlloySmeltMenu>().images;
+            Assert.Same(Residuum.IronSprite, images[1].sprite);
+            Assert.NotSame(Residuum.IronSprite, images[0].sprite);
+        }
+
+    }
+}
