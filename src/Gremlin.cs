@@ -32,10 +32,11 @@ namespace Residuum
 				}
 				_health = value;
 
-				// Dropping to zero or below destroys the gremlin, so later setters or coroutines
-				// may touch a destroyed object.
+				// Dropping to zero or below destroys the gremlin and drops it from
+				// PuppetMaster.Gremlins, so a later wave cannot pick it.
 				if (_health <= 0)
 				{
+					PuppetMaster.Gremlins.Remove(gameObject);
 					Destroy(gameObject);
 				}
 			}
@@ -150,7 +151,7 @@ namespace Residuum
 			_path.Reverse();
 			_pathIndex = 0;
 			
-			
+			_pathPositions.Clear();
 			foreach (var t in _path)
 			{
 				_pathPositions.Add(t.Position);
