@@ -113,8 +113,11 @@ namespace Residuum.UI
             {
                 var old = zoomTile.tile.StructureType;
                 zoomTile.tile.StructureType = type;
-                ((Structure.Collector.Collector)zoomTile.tile.structure).GatheredResource = zoomTile.tile.Inventory.StructureToInventoryConversion[old];
-                ((Structure.Collector.Collector)zoomTile.tile.structure).SetData();
+                if (zoomTile.tile.structure is Structure.Collector.Collector collector)
+                {
+                    collector.GatheredResource = zoomTile.tile.Inventory.StructureToInventoryConversion[old];
+                    collector.SetData();
+                }
             }
             else
             {
