@@ -121,11 +121,15 @@ namespace Residuum.Structure.Generator
         {
             if (RequiresFuel)
             {
-                // Uses one Dust per tick. With no Dust, _localPowered keeps its old value.
+                // Uses one Dust per tick. With no Dust, the generator is unpowered.
                 if (Tile.Inventory.ItemValue[Inventory.Type.Dust] > 0)
                 {
                     _localPowered = true;
                     Tile.Inventory.ItemValue[Inventory.Type.Dust] -= 1;
+                }
+                else
+                {
+                    _localPowered = false;
                 }
             }
             else
