@@ -142,7 +142,7 @@ namespace Residuum.Structure
                             Tile.node.tiles[(int) Tile.position.x + 1][
                                 (int) Tile.position.y]; //finds the tile on the right
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
-                                       _receivedFrom.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Smelter.Smelter ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                         //checks if the right tile can take items
                     }
@@ -188,7 +188,7 @@ namespace Residuum.Structure
                             Tile.node.tiles[(int) Tile.position.x][
                                 (int) Tile.position.y - 1];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
-                                       _receivedFrom.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Smelter.Smelter ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -221,7 +221,7 @@ namespace Residuum.Structure
                         _sendingTo =
                             Tile.node.tiles[(int) (Tile.position.x - 1)][(int) Tile.position.y];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
-                                       _receivedFrom.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Smelter.Smelter ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -255,7 +255,7 @@ namespace Residuum.Structure
                             Tile.node.tiles[(int) Tile.position.x][
                                 (int) Tile.position.y + 1];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
-                                       _receivedFrom.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Smelter.Smelter ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -290,7 +290,7 @@ namespace Residuum.Structure
                             Tile.node.tiles[(int) Tile.position.x + 1][
                                 (int) Tile.position.y];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
-                                       _receivedFrom.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Smelter.Smelter ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -330,7 +330,7 @@ namespace Residuum.Structure
                             Tile.node.tiles[(int) Tile.position.x][
                                 (int) Tile.position.y - 1];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
-                                       _receivedFrom.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Smelter.Smelter ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -364,7 +364,7 @@ namespace Residuum.Structure
                             Tile.node.tiles[(int) (Tile.position.x - 1)][
                                 (int) Tile.position.y];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
-                                       _receivedFrom.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Smelter.Smelter ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -398,7 +398,7 @@ namespace Residuum.Structure
                             Tile.node.tiles[(int) Tile.position.x][
                                 (int) Tile.position.y + 1];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
-                                       _receivedFrom.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Smelter.Smelter ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -433,7 +433,7 @@ namespace Residuum.Structure
                             Tile.node.tiles[(int) (Tile.position.x - 1)][
                                 (int) Tile.position.y];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
-                                       _receivedFrom.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Smelter.Smelter ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -470,7 +470,7 @@ namespace Residuum.Structure
                             Tile.node.tiles[(int) Tile.position.x][
                                 (int) Tile.position.y + 1];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
-                                       _receivedFrom.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Smelter.Smelter ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -504,7 +504,7 @@ namespace Residuum.Structure
                             Tile.node.tiles[(int) Tile.position.x + 1][
                                 (int) Tile.position.y];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
-                                       _receivedFrom.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Smelter.Smelter ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -538,7 +538,7 @@ namespace Residuum.Structure
                             Tile.node.tiles[(int) Tile.position.x][
                                 (int) Tile.position.y - 1];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
-                                       _receivedFrom.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Smelter.Smelter ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -603,10 +603,7 @@ namespace Residuum.Structure
 
             _movedItem = type;
             if (_receivedFrom.Inventory.ItemValue[_movedItem] <= 0) return;
-            // A source conveyor is not debited, so its unit gets counted here as well as staying
-            // on that tile.
-            if (_receivedFrom.StructureType != Type.ConveyorBelt)
-                _receivedFrom.Inventory.ItemValue[_movedItem] -= 1;
+            _receivedFrom.Inventory.ItemValue[_movedItem] -= 1;
             Tile.Inventory.ItemValue[_movedItem] += 1;
             //if the first tile in the "row" is a conveyor or a collector
             //and it has any resources, it removes it from that tile
