@@ -54,7 +54,7 @@ namespace Residuum.Structure
             if (_currentTime > 0)
                 return;
             Tile.Inventory.ItemValue[Inventory.Type.ResiduumMaterial] -= 1;
-            _brewInv.ItemValue[Inventory.Type.ResiduumMaterial] *= 2;
+            _brewInv.ItemValue[Inventory.Type.ResiduumMaterial] += 2;
             _currentTime = _maxTime;
 
             // The first line is the material left on the tile and the second is the brewed amount.
