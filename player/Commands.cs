@@ -198,7 +198,9 @@ namespace Residuum.Player
 
         private void Drag(string target)
         {
-            var (point, ui) = Target(target);
+            // An open context menu's wedge comes first: its option Close shares its name with the overlay's Close button.
+            var wedge = GameObject.Find("Context Menu")?.transform.GetChild(0).Find(target);
+            var (point, ui) = wedge ? ((Vector2)wedge.position, wedge.gameObject) : Target(target);
             Engine.PointerOver = ui;
             Input.mousePosition = point;
             if (_touch) SetTouch(point, TouchPhase.Moved);
