@@ -3,7 +3,6 @@ using Residuum.Interaction.Paradigms.Hardware;
 using Residuum.Scene;
 using Residuum.Structure.Tower;
 using Residuum.UI;
-using TMPro;
 using UnityEngine;
 using UnityEngine.XR.ARFoundation;
 using Xunit;
@@ -25,10 +24,7 @@ namespace Residuum.Tests
             return session;
         }
 
-        private static Interaction.Interaction Interaction => Session.Find<Interaction.Interaction>("Main");
-        private static ZoomOverlay Overlay => Session.Find<ZoomOverlay>("Zoom Overlay");
-        private static Node FirstNode => Interaction.nodes[0];
-        private static string Notification => Overlay.notificationPopup.GetComponentInChildren<TextMeshProUGUI>().text;
+        private static Node FirstNode => Session.Interaction.nodes[0];
 
         /// <summary>An empty tile (x, y) of the first node whose listed neighbours are empty too.</summary>
         private static Tile EmptyTile(params (int dx, int dy)[] around)
@@ -44,15 +40,16 @@ namespace Residuum.Tests
         /// <summary>Builds TYPE on the tile through the zoom overlay's Build option and the building menu.</summary>
         private static void Place(Session session, Tile tile, T type)
         {
-            if (!Overlay.open) session.Run("tap tile 4 4", "wait 2");
-            session.Run($"press zoom {tile.position.x} {tile.position.y}", "drag Build", "release", $"click {type}Button", "wait 2");
+            if (!Session.Overlay.open) session.Run("tap tile 4 4", "wait 2");
+            Session.Pick(session, tile, "Build");
+            session.Run($"click {type}Button", "wait 2");
             Assert.Equal(type, tile.StructureType);
         }
 
         /// <summary>Finishes a placed structure at once: its resources are on the tile and a minion stands there.</summary>
         private static void Finish(Session session, Tile tile)
         {
-            foreach (var cost in tile.structure.ResourceCost) tile.Inventory.ItemValue[cost.Key] = cost.Value;
+            Session.PutCost(tile);
             for (var i = 0; i < 10 && !tile.structure.IsConstructed; i++)
             {
                 PuppetMaster.Minions[0].transform.position = tile.transform.position;
@@ -84,7 +81,7 @@ namespace Residuum.Tests
             Place(session, tile, T.DirtMound);
             for (var i = 0; i < 30 && !tile.structure.IsConstructed; i++) session.Run("wait 5");
             session.Run("frames 2");
-            Assert.Equal("Watch out! There are Gremlins coming for your resources!", Notification);
+            Assert.Equal("Watch out! There are Gremlins coming for your resources!", Session.Note);
             Assert.True(PuppetMaster.CanGremlinsSpawn);
             Assert.Equal(3, PuppetMaster.Gremlins.Count);
 
@@ -121,17 +118,17 @@ namespace Residuum.Tests
             Place(session, tile, T.Monolith);
             Finish(session, tile);
             session.Run("tap tile 4 4", "wait 2", $"press zoom {tile.position.x} {tile.position.y}", "drag New Node", "release", "wait 2");
-            Assert.False(Overlay.open);
-            Assert.Equal(global::Residuum.Interaction.Interaction.InteractionMode.Place, Interaction.mode);
-            Assert.Single(Interaction.placeableNodes);
+            Assert.False(Session.Overlay.open);
+            Assert.Equal(global::Residuum.Interaction.Interaction.InteractionMode.Place, Session.Interaction.mode);
+            Assert.Single(Session.Interaction.placeableNodes);
 
             session.Run("press 300 400", "drag 320 420", "release", "tap tile 4 4", "wait 2");
-            Assert.Equal(2, Interaction.nodes.Count);
-            Assert.Empty(Interaction.placeableNodes);
-            Assert.Equal(global::Residuum.Interaction.Interaction.InteractionMode.View, Interaction.mode);
-            Assert.Equal(0f, Interaction.nodes[1].transform.position.y, 3);
-            Assert.True(Overlay.open);
-            Assert.Same(Interaction.nodes[1], Overlay.tiles[0][0].tile.node);
+            Assert.Equal(2, Session.Interaction.nodes.Count);
+            Assert.Empty(Session.Interaction.placeableNodes);
+            Assert.Equal(global::Residuum.Interaction.Interaction.InteractionMode.View, Session.Interaction.mode);
+            Assert.Equal(0f, Session.Interaction.nodes[1].transform.position.y, 3);
+            Assert.True(Session.Overlay.open);
+            Assert.Same(Session.Interaction.nodes[1], Session.Overlay.tiles[0][0].tile.node);
         }
 
         [Fact]
@@ -186,7 +183,7 @@ namespace Residuum.Tests
             Assert.Equal((yaw + 30f) % 360f, camera.transform.rotation.eulerAngles.y, 1);
 
             session.Run("press 960 540", "release", "tap tile 4 4", "wait 2");
-            Assert.True(Overlay.open);
+            Assert.True(Session.Overlay.open);
             var held = camera.transform.position;
             session.Run("axis Horizontal 1", "wait 1", "axis Horizontal 0", "scroll 5");
             Assert.Equal(held, camera.transform.position);
@@ -197,9 +194,9 @@ namespace Residuum.Tests
         public void NotificationsShowTheirTextAndRaiseTheNotifyFlagInEveryGame()
         {
             var session = Started();
-            var popup = Overlay.notificationPopup;
+            var popup = Session.Overlay.notificationPopup;
             session.Run("press zoom 4 4", "drag Incubate", "release");
-            Assert.Equal("The pool has too many minions already. Try building some more houses.", Notification);
+            Assert.Equal("The pool has too many minions already. Try building some more houses.", Session.Note);
             var notify = Animator.StringToHash("Notify");
             Assert.True(popup.GetComponent<Animator>().GetBool(notify));
             popup.GetComponent<NotificationResizer>().SetTrigger();
@@ -210,7 +207,7 @@ namespace Residuum.Tests
             session.Until("menu").Run("frames 5", "click New Game");
             session.Until("main").Run("frames 2", "press 960 540", "release", "tap tile 4 4", "wait 2",
                 "press zoom 4 4", "drag Incubate", "release", "press zoom 4 4", "drag Incubate", "release");
-            Assert.Equal("The pool has too many minions already. Try building some more houses.", Notification);
+            Assert.Equal("The pool has too many minions already. Try building some more houses.", Session.Note);
         }
 
         [Fact]
@@ -218,7 +215,7 @@ namespace Residuum.Tests
         {
             var session = Started(touch: true, minion: false);
             Assert.IsType<Mobile>(global::Residuum.Interaction.Interaction.Hardware);
-            Assert.True(Overlay.open);
+            Assert.True(Session.Overlay.open);
             var camera = Camera.main;
             session.Run("click Close", "wait 2");
             var start = camera.transform.position;

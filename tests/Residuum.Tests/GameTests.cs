@@ -12,31 +12,8 @@ namespace Residuum.Tests
     /// <summary>A new game: the starting node, the zoom overlay, the menus, and minions that build and gather.</summary>
     public class GameTests
     {
-        /// <summary>A new game with its starting node placed and its zoom overlay open.</summary>
-        private static Session Placed(bool debug = false)
-        {
-            var session = Session.NewGame(debug);
-            session.Run("press 960 540", "release", "tap tile 4 4", "wait 2");
-            return session;
-        }
-
-        private static Interaction.Interaction Interaction => Session.Find<Interaction.Interaction>("Main");
-        private static ZoomOverlay Overlay => Session.Find<ZoomOverlay>("Zoom Overlay");
-        private static Tile At(int i, int j) => Interaction.nodes.Last().tiles[i][j];
-        private static Tile Empty => Interaction.nodes.Last().tiles.SelectMany(c => c).First(t => t.StructureType == Type.Nothing);
         private static Dictionary<Inventory.Type, int> Pool => PuppetMaster.PoolTile.Inventory.ItemValue;
-        private static string Note => GameObject.Find("Notification Text")?.GetComponent<TextMeshProUGUI>().text ?? "";
         private static string[] Wedges => GameObject.Find("Options").transform.Cast<Transform>().Select(t => t.name).ToArray();
-
-        /// <summary>Runs the game a tenth of a second at a time until done holds, for at most a minute.</summary>
-        private static void Until(Session session, System.Func<bool> done)
-        {
-            for (var i = 0; i < 600 && !done(); i++) session.Run("frames 6");
-            Assert.True(done());
-        }
-
-        private static void Pick(Session session, Tile tile, string option) =>
-            session.Run($"press zoom {tile.position.x} {tile.position.y}", "drag " + option, "release");
 
         [Fact]
         public void NewGameBuildsTheStartingNode()
@@ -46,7 +23,7 @@ namespace Residuum.Tests
             Assert.Contains("Nodes To Place: Nodes to Place: 1", texts);
             Assert.Contains("Environment Type: Simulated", texts);
             Assert.Contains("Hardware Type: Desktop", texts);
-            var tiles = Interaction.placeableNodes.Single().tiles.ToDictionary(t => (t.position[0], t.position[1]), t => (Type)t.structure);
+            var tiles = Session.Interaction.placeableNodes.Single().tiles.ToDictionary(t => (t.position[0], t.position[1]), t => (Type)t.structure);
             Assert.Equal(81, tiles.Count);
             Assert.Equal(Type.Pool, tiles[(4, 4)]);
             Assert.Equal(8, tiles.Count(t => t.Value == Type.Extension && System.Math.Abs(t.Key.Item1 - 4) <= 1 && System.Math.Abs(t.Key.Item2 - 4) <= 1));
@@ -58,7 +35,7 @@ namespace Residuum.Tests
             Assert.DoesNotContain(tiles.Values, t => t is Type.Water or Type.Dust or Type.Iron or Type.Gold or Type.Lead);
 
             session.Run("press 960 540", "release");
-            Assert.True(At(4, 1).structure.IsConstructed);
+            Assert.True(Session.At(4, 1).structure.IsConstructed);
         }
     
         [Fact]
@@ -66,31 +43,31 @@ namespace Residuum.Tests
         {
             var session = Session.NewGame();
             session.Run("press 960 5000", "release");
-            Assert.Empty(Interaction.nodes);
-            Assert.Single(Interaction.placeableNodes);
+            Assert.Empty(Session.Interaction.nodes);
+            Assert.Single(Session.Interaction.placeableNodes);
             Assert.Contains("Nodes to Place: 1", session.Run("texts"));
 
             session.Run("press 960 540");
-            var node = Interaction.nodes.Single();
+            var node = Session.Interaction.nodes.Single();
             var floor = Camera.main.ScreenPointToRay(new Vector2(960, 540));
             var hit = floor.origin + floor.direction * (-floor.origin.y / floor.direction.y);
             Assert.Equal(0f, node.transform.position.y, 5);
             Assert.True(Vector3.Distance(hit, node.transform.position) < 1e-3f);
             session.Run("drag 900 500");
             Assert.True(Vector3.Distance(hit, node.transform.position) > 0.01f);
-            Assert.Equal(global::Residuum.Interaction.Interaction.InteractionMode.Place, Interaction.mode);
+            Assert.Equal(global::Residuum.Interaction.Interaction.InteractionMode.Place, Session.Interaction.mode);
             session.Run("release");
-            Assert.Empty(Interaction.placeableNodes);
-            Assert.Equal("Nodes to Place: 0", Interaction.placeableNodesGuideText.text);
-            Assert.False(Interaction.placeableNodesGuideText.gameObject.activeSelf);
-            Assert.Equal(global::Residuum.Interaction.Interaction.InteractionMode.View, Interaction.mode);
+            Assert.Empty(Session.Interaction.placeableNodes);
+            Assert.Equal("Nodes to Place: 0", Session.Interaction.placeableNodesGuideText.text);
+            Assert.False(Session.Interaction.placeableNodesGuideText.gameObject.activeSelf);
+            Assert.Equal(global::Residuum.Interaction.Interaction.InteractionMode.View, Session.Interaction.mode);
         }
 
         [Fact]
         public void ZoomOverlayOpensPansZoomsAndCloses()
         {
-            var session = Placed();
-            var overlay = Overlay;
+            var session = Session.Placed();
+            var overlay = Session.Overlay;
             Assert.True(overlay.open);
             var zoomTiles = overlay.tiles.SelectMany(row => row).ToList();
             Assert.Equal(81, zoomTiles.Count);
@@ -99,7 +76,7 @@ namespace Residuum.Tests
                 Assert.Same(z.tile.structure.Sprite, z.structureImage.sprite);
                 Assert.Equal(new Vector3(z.tile.position.x * 50, z.tile.position.y * 50), z.transform.localPosition);
             });
-            Assert.Same(Residuum.PoolSprite, zoomTiles.Single(z => z.tile == At(4, 4)).structureImage.sprite);
+            Assert.Same(Residuum.PoolSprite, zoomTiles.Single(z => z.tile == Session.At(4, 4)).structureImage.sprite);
 
             session.Run("scroll -2");
             Assert.Equal(0.9f, overlay.rectTransform.localScale.x, 4);
@@ -117,7 +94,7 @@ namespace Residuum.Tests
         [Fact]
         public void ContextMenuOffersTheTilesOptionsAndRunsTheOneDraggedOnto()
         {
-            var session = Placed();
+            var session = Session.Placed();
             session.Run("press zoom 4 4");
             Assert.Equal(new[] { "Resources", "Incubate" }, Wedges);
             session.Run("release", "press 10 10", "release", "frames 1");
@@ -128,7 +105,7 @@ namespace Residuum.Tests
             session.Run("release", "press 10 10", "release", "press zoom 7 1");
             Assert.Equal(new[] { "Collect", "Remove" }, Wedges);
             session.Run("release", "press 10 10", "release");
-            var empty = Empty;
+            var empty = Session.EmptyTile;
             session.Run($"press zoom {empty.position.x} {empty.position.y}");
             Assert.Equal(new[] { "Build" }, Wedges);
             session.Run("release", "press 10 10", "release");
@@ -137,8 +114,8 @@ namespace Residuum.Tests
             Assert.Equal(new[] { "Construct" }, Wedges);
             session.Run("release", "press 10 10", "release");
 
-            Pick(session, At(4, 4), "Resources");
-            Assert.True(Overlay.poolMenu.gameObject.activeSelf);
+            Session.Pick(session, Session.At(4, 4), "Resources");
+            Assert.True(Session.Overlay.poolMenu.gameObject.activeSelf);
             session.Run("frames 1");
             Assert.Empty(Wedges);
         }
@@ -146,63 +123,63 @@ namespace Residuum.Tests
         [Fact]
         public void IncubateFillsThePoolUpToItsHouses()
         {
-            var session = Placed();
-            Pick(session, At(4, 4), "Incubate");
+            var session = Session.Placed();
+            Session.Pick(session, Session.At(4, 4), "Incubate");
             Assert.Single(PuppetMaster.Minions);
             Assert.Single(Structure.Pool.instance.Minions);
-            Pick(session, At(4, 4), "Incubate");
+            Session.Pick(session, Session.At(4, 4), "Incubate");
             Assert.Single(PuppetMaster.Minions);
-            Assert.Equal("The pool has too many minions already. Try building some more houses.", Note);
+            Assert.Equal("The pool has too many minions already. Try building some more houses.", Session.Note);
         }
 
         [Fact]
         public void BuildingNeedsAMinionAndTheCostThenAMinionCarriesIt()
         {
-            var session = Placed();
-            var empty = Empty;
-            Pick(session, empty, "Build");
-            Assert.Equal(new[] { "ThinkingSpotButton", "DirtHutButton" }, Overlay.buildingMenu.content.transform.Cast<Transform>().Select(t => t.name));
+            var session = Session.Placed();
+            var empty = Session.EmptyTile;
+            Session.Pick(session, empty, "Build");
+            Assert.Equal(new[] { "ThinkingSpotButton", "DirtHutButton" }, Session.Overlay.buildingMenu.content.transform.Cast<Transform>().Select(t => t.name));
             session.Run("click DirtHutButton", "wait 2");
-            Assert.Equal("You need a minion to create a structure! Try incubating one at your pool.", Note);
+            Assert.Equal("You need a minion to create a structure! Try incubating one at your pool.", Session.Note);
             Assert.Equal(Type.Nothing, empty.StructureType);
 
             session.Run("tap tile 4 4", "wait 2");
-            Pick(session, At(4, 4), "Incubate");
-            Pick(session, empty, "Build");
+            Session.Pick(session, Session.At(4, 4), "Incubate");
+            Session.Pick(session, empty, "Build");
             session.Run("click DirtHutButton", "wait 2");
-            Assert.Equal("You need 10 more Dirt to create this structure.", Note);
+            Assert.Equal("You need 10 more Dirt to create this structure.", Session.Note);
             Assert.Equal(Type.Nothing, empty.StructureType);
 
             Pool[Inventory.Type.Dirt] = 10;
             session.Run("tap tile 4 4", "wait 2");
-            Pick(session, empty, "Build");
+            Session.Pick(session, empty, "Build");
             session.Run("click DirtHutButton", "frames 1");
             Assert.Equal(Type.DirtHut, empty.StructureType);
             Assert.False(empty.structure.IsConstructed);
             Assert.All(empty.structure.renderers, r => Assert.Equal(0f, r.material.color.a));
             session.Run("wait 2");
-            Assert.False(Overlay.open);
-            Until(session, () => empty.structure.IsConstructed);
+            Assert.False(Session.Overlay.open);
+            Session.RunUntil(session, () => empty.structure.IsConstructed);
             Assert.Equal(0, Pool[Inventory.Type.Dirt]);
-            Until(session, () => empty.structure.renderers.All(r => r.material.color.a > 0.95f));
+            Session.RunUntil(session, () => empty.structure.renderers.All(r => r.material.color.a > 0.95f));
             Assert.Null(PuppetMaster.Minions[0].GetComponent<Minion>().CurrentTask);
 
             session.Run("tap tile 4 4", "wait 2");
-            Pick(session, At(1, 1), "Collect");
-            Assert.Equal(new[] { "DirtHoleButton" }, Overlay.buildingMenu.content.transform.Cast<Transform>().Select(t => t.name));
+            Session.Pick(session, Session.At(1, 1), "Collect");
+            Assert.Equal(new[] { "DirtHoleButton" }, Session.Overlay.buildingMenu.content.transform.Cast<Transform>().Select(t => t.name));
             session.Run("press zoom 7 1", "drag Collect", "release");
-            Assert.Equal("You don't know how to collect this resource.", Note);
+            Assert.Equal("You don't know how to collect this resource.", Session.Note);
         }
 
         [Fact]
         public void MinionsGatherStoreRemoveAndSift()
         {
-            var session = Placed();
-            Pick(session, At(4, 4), "Incubate");
-            Pick(session, At(1, 1), "Collect");
+            var session = Session.Placed();
+            Session.Pick(session, Session.At(4, 4), "Incubate");
+            Session.Pick(session, Session.At(1, 1), "Collect");
             session.Run("click DirtHoleButton");
-            var hole = At(1, 1);
-            Until(session, () => hole.structure.IsConstructed);
+            var hole = Session.At(1, 1);
+            Session.RunUntil(session, () => hole.structure.IsConstructed);
             var dirt = hole.Inventory.ItemValue[Inventory.Type.Dirt];
             session.Run("wait 3.05");
             Assert.Equal(dirt + 2, hole.Inventory.ItemValue[Inventory.Type.Dirt]);
@@ -212,37 +189,37 @@ namespace Residuum.Tests
             Assert.Equal("10", hole.structure.WorldDisplay.GetComponentInChildren<TextMeshProUGUI>().text);
 
             session.Run("tap tile 4 4", "wait 2");
-            Pick(session, hole, "Store");
-            Until(session, () => Pool[Inventory.Type.Dirt] == 10);
+            Session.Pick(session, hole, "Store");
+            Session.RunUntil(session, () => Pool[Inventory.Type.Dirt] == 10);
 
-            var forests = Interaction.nodes.Last().tiles.SelectMany(c => c).Where(t => t.StructureType == Type.Forest).ToList();
-            Pick(session, forests[0], "Remove");
-            Until(session, () => Pool[Inventory.Type.Wood] == 5);
+            var forests = Session.Interaction.nodes.Last().tiles.SelectMany(c => c).Where(t => t.StructureType == Type.Forest).ToList();
+            Session.Pick(session, forests[0], "Remove");
+            Session.RunUntil(session, () => Pool[Inventory.Type.Wood] == 5);
             Assert.Equal(Type.Nothing, forests[0].StructureType);
 
-            foreach (var stone in Interaction.nodes.Last().tiles.SelectMany(c => c).Where(t => t.StructureType == Type.Stone && t != At(7, 1)))
+            foreach (var stone in Session.Interaction.nodes.Last().tiles.SelectMany(c => c).Where(t => t.StructureType == Type.Stone && t != Session.At(7, 1)))
                 stone.StructureType = Type.Nothing;
-            Pick(session, At(7, 1), "Remove");
-            Until(session, () => Note == "You need at least one of each resource on the starting node.");
-            Assert.Equal(Type.Stone, At(7, 1).StructureType);
+            Session.Pick(session, Session.At(7, 1), "Remove");
+            Session.RunUntil(session, () => Session.Note == "You need at least one of each resource on the starting node.");
+            Assert.Equal(Type.Stone, Session.At(7, 1).StructureType);
 
-            Pick(session, At(7, 7), "Sift");
-            Until(session, () => Pool[Inventory.Type.ResiduumMaterial] == 10);
-            Assert.Equal(Type.Residuum, At(7, 7).StructureType);
+            Session.Pick(session, Session.At(7, 7), "Sift");
+            Session.RunUntil(session, () => Pool[Inventory.Type.ResiduumMaterial] == 10);
+            Assert.Equal(Type.Residuum, Session.At(7, 7).StructureType);
 
-            var hut = Empty;
+            var hut = Session.EmptyTile;
             hut.StructureType = Type.DirtHut;
             Pool[Inventory.Type.Dirt] = 4;
-            Pick(session, hut, "Construct");
-            Until(session, () => Note.EndsWith("more Dirt.") && PuppetMaster.Minions[0].GetComponent<Minion>().CurrentTask == null);
+            Session.Pick(session, hut, "Construct");
+            Session.RunUntil(session, () => Session.Note.EndsWith("more Dirt.") && PuppetMaster.Minions[0].GetComponent<Minion>().CurrentTask == null);
             Assert.Equal(4, Pool[Inventory.Type.Dirt]);
         }
 
         [Fact]
         public void KeysHAndTPrintStructuresAndTasks()
         {
-            var session = Placed();
-            Pick(session, At(7, 7), "Sift");
+            var session = Session.Placed();
+            Session.Pick(session, Session.At(7, 7), "Sift");
             var structures = session.Run("key H");
             Assert.Contains("Tile: (4.00, 1.00) | Residuum.Structure.House.DirtHut | Constructed: True", structures);
             Assert.Contains("Tile: (4.00, 4.00) | Residuum.Structure.Pool | Constructed: True", structures);
@@ -309,35 +286,35 @@ namespace Residuum.Tests
         [Fact]
         public void BuildingMenuNamesTheFirstShortfallAndThenTheOtherResources()
         {
-            var session = Placed();
-            Pick(session, At(4, 4), "Incubate");
+            var session = Session.Placed();
+            Session.Pick(session, Session.At(4, 4), "Incubate");
             Research.UnlockedTech[Research.Technologies.Brewery] = true;
-            var empty = Empty;
+            var empty = Session.EmptyTile;
             void Place()
             {
                 session.Run("tap tile 4 4", "wait 2");
-                Pick(session, empty, "Build");
+                Session.Pick(session, empty, "Build");
                 session.Run("click BreweryButton", "wait 2");
                 Assert.Equal(Type.Nothing, empty.StructureType);
             }
             Place();
-            Assert.Equal("You need 500 more Dirt, Wood, Stone, Residuum to create this structure.", Note);
+            Assert.Equal("You need 500 more Dirt, Wood, Stone, Residuum to create this structure.", Session.Note);
             Pool[Inventory.Type.Dirt] = 500;
             Pool[Inventory.Type.Wood] = 10;
             Place();
-            Assert.Equal("You need 990 more Wood, Stone, Residuum to create this structure.", Note);
+            Assert.Equal("You need 990 more Wood, Stone, Residuum to create this structure.", Session.Note);
             Pool[Inventory.Type.Wood] = 1000;
             Pool[Inventory.Type.Stone] = 1000;
             Place();
-            Assert.Equal("You need Residuum to create this structure.", Note);
+            Assert.Equal("You need Residuum to create this structure.", Session.Note);
         }
 
         [Fact]
         public void MaxMinionsCountsLiveHousesAndIncubateFillsUpToIt()
         {
-            var session = Placed();
+            var session = Session.Placed();
             Assert.Equal(1, Structure.Pool.MaxMinions);
-            var empties = Interaction.nodes.Last().tiles.SelectMany(c => c).Where(t => t.StructureType == Type.Nothing).Take(5).ToList();
+            var empties = Session.Interaction.nodes.Last().tiles.SelectMany(c => c).Where(t => t.StructureType == Type.Nothing).Take(5).ToList();
             empties[0].StructureType = Type.LogCabin;
             empties[1].StructureType = Type.StoneHouse;
             empties[2].StructureType = Type.Farm;
@@ -347,22 +324,22 @@ namespace Residuum.Tests
 
             empties[4].StructureType = Type.Nothing;
             Structure.Pool.instance.CreateMinion(2);
-            Pick(session, At(4, 4), "Incubate");
+            Session.Pick(session, Session.At(4, 4), "Incubate");
             Assert.Equal(8, Structure.Pool.instance.Minions.Count);
             Structure.Pool.instance.CreateMinion(1);
             Assert.Equal(8, PuppetMaster.Minions.Count);
-            Assert.Equal("The pool has too many minions already. Try building some more houses.", Note);
+            Assert.Equal("The pool has too many minions already. Try building some more houses.", Session.Note);
         }
 
         [Fact]
         public void TaskIdsRiseByOneAcrossReloads()
         {
-            Placed();
-            var first = TaskQueue.CreateTask(Task.TaskTypes.MineResource, At(7, 7), 1).UniqueID;
-            var second = TaskQueue.CreateTask(Task.TaskTypes.RemoveResource, At(1, 1), 1).UniqueID;
+            Session.Placed();
+            var first = TaskQueue.CreateTask(Task.TaskTypes.MineResource, Session.At(7, 7), 1).UniqueID;
+            var second = TaskQueue.CreateTask(Task.TaskTypes.RemoveResource, Session.At(1, 1), 1).UniqueID;
             TaskQueue.ReloadLists();
             Assert.Empty(TaskQueue.Tasks);
-            Assert.Equal(new[] { first + 1, first + 2 }, new[] { second, TaskQueue.CreateTask(Task.TaskTypes.MineResource, At(7, 7), 1).UniqueID });
+            Assert.Equal(new[] { first + 1, first + 2 }, new[] { second, TaskQueue.CreateTask(Task.TaskTypes.MineResource, Session.At(7, 7), 1).UniqueID });
         }
     }
 }

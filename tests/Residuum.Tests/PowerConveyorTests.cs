@@ -23,32 +23,29 @@ namespace Residuum.Tests
             return session;
         }
 
-        private static Tile At(int i, int j) => Session.Find<global::Residuum.Interaction.Interaction>("Main").nodes.Last().tiles[i][j];
-
         private static ZoomTile Zoom(int i, int j) =>
-            Session.Find<ZoomOverlay>("Zoom Overlay").tiles.SelectMany(row => row).First(z => z.tile == At(i, j));
+            Session.Overlay.tiles.SelectMany(row => row).First(z => z.tile == Session.At(i, j));
 
         private static T Set<T>(int i, int j, Type type) where T : Structure.Structure
         {
-            At(i, j).StructureType = type;
-            return (T)At(i, j).structure;
+            Session.At(i, j).StructureType = type;
+            return (T)Session.At(i, j).structure;
         }
 
         /// <summary>Ends a building's construction as a minion's delivery does: its cost on the tile and a minion on it.</summary>
         private static void Construct(Session session, Tile tile, bool start = true)
         {
-            foreach (var cost in tile.structure.ResourceCost) tile.Inventory.ItemValue[cost.Key] = cost.Value;
+            Session.PutCost(tile);
             var minion = PuppetMaster.Minions[0].GetComponent<Minion>();
             minion.transform.position = tile.transform.position;
             if (start) minion.StartCoroutine(tile.structure.Build(new List<Renderer>()));
-            for (var i = 0; i < 10 && !tile.structure.IsConstructed; i++) session.Run("frames 1");
-            Assert.True(tile.structure.IsConstructed);
+            Session.RunUntil(session, () => tile.structure.IsConstructed, "frames 1", 10);
         }
 
         private static T Built<T>(Session session, int i, int j, Type type) where T : Structure.Structure
         {
             var structure = Set<T>(i, j, type);
-            Construct(session, At(i, j));
+            Construct(session, Session.At(i, j));
             return structure;
         }
 
@@ -73,7 +70,7 @@ namespace Residuum.Tests
             Set<Structure.Structure>(2, 5, Type.Nothing);
 
             session.Run("tap zoom 2 4", "drag Fuel", "release", "wait 20");
-            Assert.InRange(At(2, 4).Inventory.ItemValue[Item.Dust], 27, 29);
+            Assert.InRange(Session.At(2, 4).Inventory.ItemValue[Item.Dust], 27, 29);
             session.Run("tap zoom 2 4", "drag Electricity", "release");
             Assert.Equal(Color.gray, Tint(2, 4));
             Assert.Equal(Color.gray, Tint(2, 5));
@@ -81,7 +78,7 @@ namespace Residuum.Tests
             Assert.Equal(new[] { "Power" }, Options(session, 1, 4));
             session.Run("tap zoom 1 4", "drag Power", "release", "wait 8");
             Assert.True(mine.IsPowered);
-            Assert.InRange(At(1, 4).Inventory.ItemValue[Item.Iron], 4, 6);
+            Assert.InRange(Session.At(1, 4).Inventory.ItemValue[Item.Iron], 4, 6);
 
             session.Run("tap zoom 2 4", "drag Electricity", "release");
             Assert.Equal(Color.green, Tint(1, 4));
@@ -91,27 +88,27 @@ namespace Residuum.Tests
             Assert.Equal(Color.white, Tint(1, 4));
 
             // Run dry: the next tick finds no Dust and cuts the mine off.
-            At(2, 4).Inventory.ItemValue[Item.Dust] = 0;
+            Session.At(2, 4).Inventory.ItemValue[Item.Dust] = 0;
             session.Run("wait 11");
             Assert.False(mine.IsPowered);
             Assert.Empty(generator.CurrentPowered);
-            var iron = At(1, 4).Inventory.ItemValue[Item.Iron];
+            var iron = Session.At(1, 4).Inventory.ItemValue[Item.Iron];
             session.Run("wait 8");
-            Assert.Equal(iron, At(1, 4).Inventory.ItemValue[Item.Iron]);
+            Assert.Equal(iron, Session.At(1, 4).Inventory.ItemValue[Item.Iron]);
         }
 
         [Fact]
         public void GeneratorBurnsOneDustATickAndIsPoweredOnlyWithFuelOrWater()
         {
             var session = Start();
-            At(2, 4).Inventory.ItemValue[Item.Dust] = 2;
+            Session.At(2, 4).Inventory.ItemValue[Item.Dust] = 2;
             var turbine = Built<GeneratorBase>(session, 2, 4, Type.Generator);
             var hydro = Built<GeneratorBase>(session, 6, 4, Type.HydroelectricGenerator);
             var belt = Built<Conveyor>(session, 2, 6, Type.ConveyorBelt);
             var belt2 = Built<Conveyor>(session, 6, 6, Type.ConveyorBelt);
             hydro.UsingWater = true;
             session.Run("wait 1");
-            Assert.Equal(1, At(2, 4).Inventory.ItemValue[Item.Dust]);
+            Assert.Equal(1, Session.At(2, 4).Inventory.ItemValue[Item.Dust]);
             foreach (var (generator, powered) in new[] { (turbine, belt), (hydro, belt2) })
             {
                 powered.IsPowered = true;
@@ -119,7 +116,7 @@ namespace Residuum.Tests
             }
 
             session.Run("wait 10");
-            Assert.Equal(0, At(2, 4).Inventory.ItemValue[Item.Dust]);
+            Assert.Equal(0, Session.At(2, 4).Inventory.ItemValue[Item.Dust]);
             Assert.True(belt.IsPowered);
             Assert.True(belt2.IsPowered);
             // No Dust left at the next tick: the turbine stops; the hydroelectric one stops without water.
@@ -142,11 +139,11 @@ namespace Residuum.Tests
             session.Run("tap zoom 1 4", "drag Collect", "release");
             Assert.Contains("Building Name: Pump", session.Run("texts"));
             session.Run("click PumpButton", "wait 2");
-            var pump = Assert.IsType<Pump>(At(1, 4).structure);
-            Construct(session, At(1, 4), start: false);
+            var pump = Assert.IsType<Pump>(Session.At(1, 4).structure);
+            Construct(session, Session.At(1, 4), start: false);
             Set<Structure.Structure>(2, 3, Type.Iron);
             session.Run("tap tile 4 4", "wait 2", "tap zoom 2 3", "drag Collect", "release", "click Mine1Button", "wait 2");
-            Assert.Equal(Item.Iron, ((Mine)At(2, 3).structure).GatheredResource);
+            Assert.Equal(Item.Iron, ((Mine)Session.At(2, 3).structure).GatheredResource);
             session.Run("tap tile 4 4", "wait 2");
 
             session.Run("tap zoom 1 4", "drag Piping", "release");
@@ -156,7 +153,7 @@ namespace Residuum.Tests
             Assert.Equal(new[] { "Connect" }, Options(session, 2, 4));
             session.Run("tap zoom 2 4", "drag Connect", "release");
             Assert.True(hydro.UsingWater);
-            Assert.Equal(new[] { At(2, 4) }, pump.UsingWaterList);
+            Assert.Equal(new[] { Session.At(2, 4) }, pump.UsingWaterList);
             session.Run("tap zoom 1 4", "drag Piping", "release");
             Assert.Equal(Color.blue, Tint(2, 4));
             Assert.Equal(new[] { "Disconnect" }, Options(session, 2, 4));
@@ -164,7 +161,7 @@ namespace Residuum.Tests
 
             session.Run("tap zoom 2 4", "drag Electricity", "release", "tap zoom 2 6", "drag Power", "release", "wait 2");
             Assert.True(belt.IsPowered);
-            Assert.Equal(new[] { At(2, 6) }, hydro.CurrentPowered);
+            Assert.Equal(new[] { Session.At(2, 6) }, hydro.CurrentPowered);
         }
 
         [Fact]
@@ -172,10 +169,10 @@ namespace Residuum.Tests
         {
             var session = Start();
             var generator = Built<GeneratorBase>(session, 2, 6, Type.Generator);
-            At(2, 6).Inventory.ItemValue[Item.Dust] = 30;
+            Session.At(2, 6).Inventory.ItemValue[Item.Dust] = 30;
             Set<Structure.Structure>(1, 4, Type.Iron);
             var mine = Built<Mine>(session, 1, 4, Type.Mine1);
-            At(1, 4).Inventory.ItemValue[Item.Iron] = 6;
+            Session.At(1, 4).Inventory.ItemValue[Item.Iron] = 6;
             var belt = Built<Conveyor>(session, 2, 4, Type.ConveyorBelt);
             session.Run("tap tile 4 4", "wait 2");
 
@@ -196,14 +193,14 @@ namespace Residuum.Tests
             Assert.Same(Residuum.ConveyorBeltSprite, belt.Sprite);
 
             session.Run("tap tile 4 4", "wait 2", "wait 12");
-            Assert.Equal(6, At(1, 4).Inventory.ItemValue[Item.Iron]);
+            Assert.Equal(6, Session.At(1, 4).Inventory.ItemValue[Item.Iron]);
             session.Run("tap zoom 2 6", "drag Electricity", "release", "tap zoom 2 4", "drag Power", "release");
             Assert.True(belt.IsPowered);
             session.Run("wait 1");
-            Assert.InRange(At(1, 4).Inventory.ItemValue[Item.Iron], 2, 3);
+            Assert.InRange(Session.At(1, 4).Inventory.ItemValue[Item.Iron], 2, 3);
             session.Run("wait 2");
-            Assert.Equal(0, At(1, 4).Inventory.ItemValue[Item.Iron] + At(2, 4).Inventory.ItemValue[Item.Iron]);
-            Assert.Equal(6, At(3, 4).Inventory.ItemValue[Item.Iron]);
+            Assert.Equal(0, Session.At(1, 4).Inventory.ItemValue[Item.Iron] + Session.At(2, 4).Inventory.ItemValue[Item.Iron]);
+            Assert.Equal(6, Session.At(3, 4).Inventory.ItemValue[Item.Iron]);
             Assert.False(mine.IsPowered);
         }
 
@@ -214,25 +211,25 @@ namespace Residuum.Tests
             foreach (var (i, j) in new[] { (1, 6), (2, 5), (2, 7), (3, 6) }) Set<Structure.Structure>(i, j, Type.Nothing);
             var belt = Built<Conveyor>(session, 2, 6, Type.ConveyorBelt);
             belt.IsPowered = true;
-            At(2, 6).Inventory.ItemValue[Item.Wood] = 4;
+            Session.At(2, 6).Inventory.ItemValue[Item.Wood] = 4;
             // State 0 takes from x-1 and sends to x+1: neither is a belt, collector, smelter, extension or pool.
             session.Run("wait 1");
-            Assert.Equal(4, At(2, 6).Inventory.ItemValue[Item.Wood]);
+            Assert.Equal(4, Session.At(2, 6).Inventory.ItemValue[Item.Wood]);
 
             // State 1 takes from y+1 and sends to y-1; a smelter behind does not open the way ahead.
             var smelter = Built<Structure.Smelter.Smelter>(session, 2, 7, Type.Smelter1);
             belt.ConveyorRotation();
             session.Run("wait 1");
-            Assert.Equal(4, At(2, 6).Inventory.ItemValue[Item.Wood]);
-            Assert.Equal(0, At(2, 5).Inventory.ItemValue[Item.Wood]);
+            Assert.Equal(4, Session.At(2, 6).Inventory.ItemValue[Item.Wood]);
+            Assert.Equal(0, Session.At(2, 5).Inventory.ItemValue[Item.Wood]);
 
             // State 3 takes from y-1 and sends to y+1, into the smelter.
             belt.ConveyorRotation();
             belt.ConveyorRotation();
             Assert.Equal(3, belt.RotationState);
             session.Run("wait 0.6");
-            Assert.Equal(2, At(2, 6).Inventory.ItemValue[Item.Wood]);
-            Assert.Equal(2, At(2, 7).Inventory.ItemValue[Item.Wood]);
+            Assert.Equal(2, Session.At(2, 6).Inventory.ItemValue[Item.Wood]);
+            Assert.Equal(2, Session.At(2, 7).Inventory.ItemValue[Item.Wood]);
             Assert.True(smelter.IsConstructed);
         }
 
@@ -242,14 +239,14 @@ namespace Residuum.Tests
             var session = Start();
             var belts = Enumerable.Range(0, 3).Select(i => Built<Conveyor>(session, i, 4, Type.ConveyorBelt)).ToList();
             foreach (var belt in belts) belt.IsPowered = true;
-            At(0, 4).Inventory.ItemValue[Item.Stone] = 10;
-            int Total() => Enumerable.Range(0, 4).Sum(i => At(i, 4).Inventory.ItemValue[Item.Stone]);
+            Session.At(0, 4).Inventory.ItemValue[Item.Stone] = 10;
+            int Total() => Enumerable.Range(0, 4).Sum(i => Session.At(i, 4).Inventory.ItemValue[Item.Stone]);
             for (var step = 0; step < 12; step++)
             {
                 session.Run("wait 0.25");
                 Assert.Equal(10, Total());
             }
-            Assert.Equal(10, At(3, 4).Inventory.ItemValue[Item.Stone]);
+            Assert.Equal(10, Session.At(3, 4).Inventory.ItemValue[Item.Stone]);
         }
 
         [Fact]
@@ -258,13 +255,12 @@ namespace Residuum.Tests
             var session = Start();
             Set<Structure.Structure>(2, 4, Type.Nothing);
             session.Run("tap zoom 2 4", "drag Build", "release", "click TeleporterButton");
-            for (var i = 0; i < 30 && !At(2, 4).structure.IsConstructed; i++) session.Run("wait 1");
-            Assert.True(At(2, 4).structure.IsConstructed);
+            Session.RunUntil(session, () => Session.At(2, 4).structure.IsConstructed, "wait 1", 30);
             var pool = PuppetMaster.PoolTile.Inventory.ItemValue;
             pool[Item.Wood] = 100;
-            At(2, 4).Inventory.ItemValue[Item.Wood] = 5;
+            Session.At(2, 4).Inventory.ItemValue[Item.Wood] = 5;
             session.Run("frames 3");
-            Assert.Equal(2, At(2, 4).Inventory.ItemValue[Item.Wood]);
+            Assert.Equal(2, Session.At(2, 4).Inventory.ItemValue[Item.Wood]);
             Assert.Equal(103, pool[Item.Wood]);
         }
 
@@ -273,13 +269,13 @@ namespace Residuum.Tests
         {
             var session = Start();
             Built<Brewery>(session, 2, 4, Type.Brewery);
-            At(2, 4).Inventory.ItemValue[Item.ResiduumMaterial] = 3;
-            var text = At(2, 4).structure.InstantiatedPrefab.transform.Find("Canvas").GetChild(1).GetChild(0).GetComponent<TMPro.TextMeshProUGUI>();
+            Session.At(2, 4).Inventory.ItemValue[Item.ResiduumMaterial] = 3;
+            var text = Session.At(2, 4).structure.InstantiatedPrefab.transform.Find("Canvas").GetChild(1).GetChild(0).GetComponent<TMPro.TextMeshProUGUI>();
             session.Run("wait 1");
             Assert.Equal("2\n2", text.text);
             session.Run("wait 10");
             Assert.Equal("1\n4", text.text);
-            Assert.Equal(1, At(2, 4).Inventory.ItemValue[Item.ResiduumMaterial]);
+            Assert.Equal(1, Session.At(2, 4).Inventory.ItemValue[Item.ResiduumMaterial]);
         }
     }
 }

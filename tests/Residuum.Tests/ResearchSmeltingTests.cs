@@ -13,65 +13,38 @@ namespace Residuum.Tests
         private static readonly int IsDenied = Animator.StringToHash("IsDenied");
         private static readonly int IsAccepted = Animator.StringToHash("IsAccepted");
 
-        /// <summary>A new game with its node placed, the zoom overlay open and (if asked) a minion incubated.</summary>
-        private static Session Start(bool debug, bool minion = true)
-        {
-            var session = Session.NewGame(debug);
-            session.Run("press 960 540", "release", "tap tile 4 4", "wait 2");
-            if (minion) session.Run(Option(PuppetMaster.PoolTile, "Incubate"));
-            return session;
-        }
-
-        private static string[] Option(Tile tile, string option) =>
-            new[] { $"press zoom {tile.position.x} {tile.position.y}", "drag " + option, "release" };
-
-        private static Tile EmptyTile() => Session.Find<Interaction.Interaction>("Main").nodes.Last().tiles
-            .SelectMany(column => column).First(tile => tile.StructureType == Structure.Structure.Type.Nothing);
-
         /// <summary>
         /// Places a building through the building menu. Its cost is put on the tile as if minions had
         /// carried it there (construction is another issue's job), and the minion walks over to finish it.
         /// </summary>
         private static Tile Build(Session session, string type)
         {
-            var tile = EmptyTile();
-            session.Run(Option(tile, "Build"));
+            var tile = Session.EmptyTile;
+            Session.Pick(session, tile, "Build");
             session.Run("click " + type + "Button", "wait 2");
             var minion = GameObject.Find("Minions").transform.GetChild(0).GetComponent<Minion>();
             minion.StopAllCoroutines();
             minion.CurrentTask = null;
             TaskQueue.Tasks.Clear();
-            foreach (var cost in tile.structure.ResourceCost) tile.Inventory.ItemValue[cost.Key] = cost.Value;
+            Session.PutCost(tile);
             minion.MoveTo(tile);
-            Until(session, () => tile.structure.IsConstructed);
+            Session.RunUntil(session, () => tile.structure.IsConstructed, "wait 1", 60);
             session.Run("tap tile 4 4", "wait 2");
             return tile;
         }
 
-        /// <summary>Runs game seconds until the condition holds, at most a minute.</summary>
-        private static void Until(Session session, System.Func<bool> condition)
-        {
-            for (var i = 0; i < 60 && !condition(); i++) session.Run("wait 1");
-            Assert.True(condition());
-        }
-
         private static string[] Lines(string output) => output.Split('\n').Select(line => line.TrimEnd('\r')).ToArray();
-
-        private static TMPro.TextMeshProUGUI NotificationText =>
-            Session.Find<ZoomOverlay>("Zoom Overlay").notificationPopup.transform.GetChild(0).GetComponent<TMPro.TextMeshProUGUI>();
-
-        private static string Notification => NotificationText.gameObject.activeInHierarchy ? NotificationText.text : "";
 
         [Fact]
         public void ResearchOnAThinkingSpotUnlocksATechnologyAndItsBuilding()
         {
-            var session = Start(debug: false);
+            var session = Session.Placed(minion: true);
             var pool = PuppetMaster.PoolTile.Inventory.ItemValue;
             pool[Inventory.Type.Dirt] = 50;
             var spot = Build(session, "ThinkingSpot");
             pool[Inventory.Type.ResiduumMaterial] = 10;
 
-            session.Run(Option(spot, "Research"));
+            Session.Pick(session, spot, "Research");
             var shown = Lines(session.Run("click Walls1", "texts"));
             Assert.Contains("Research Name: Walls1", shown);
             Assert.Contains("Research Cost: 10", shown);
@@ -92,16 +65,16 @@ namespace Residuum.Tests
             Assert.True(menu.GetComponent<HorizontalLayoutGroup>().reverseArrangement);
 
             session.Run("click Close", "wait 2", "tap tile 4 4", "wait 2");
-            session.Run(Option(EmptyTile(), "Build"));
+            Session.Pick(session, Session.EmptyTile, "Build");
             Assert.NotNull(GameObject.Find("DirtWallButton"));
         }
 
         [Fact]
         public void DiscoverIsDeniedWhileAPrerequisiteIsLockedOrResiduumIsShort()
         {
-            var session = Start(debug: false, minion: false);
+            var session = Session.Placed();
             var pool = PuppetMaster.PoolTile.Inventory.ItemValue;
-            Session.Find<ZoomOverlay>("Zoom Overlay").researchMenu.SetActive(true);
+            Session.Overlay.researchMenu.SetActive(true);
             session.Run("frames 1");
 
             pool[Inventory.Type.ResiduumMaterial] = 100;
@@ -128,8 +101,8 @@ namespace Residuum.Tests
         [Fact]
         public void ResourcesShowsTheElevenAmountsWhileOpen()
         {
-            var session = Start(debug: false, minion: false);
-            session.Run(Option(PuppetMaster.PoolTile, "Resources"));
+            var session = Session.Placed();
+            Session.Pick(session, PuppetMaster.PoolTile, "Resources");
             var shown = Lines(session.Run("texts"));
             Assert.Equal(11, shown.Count(line => line.EndsWith(" Amount: 0")));
 
@@ -137,7 +110,7 @@ namespace Residuum.Tests
             session.Run("wait 0.1", "click Dust");
             Assert.Contains("Dirt Amount: 7", Lines(session.Run("texts")));
             // Not opened for smelting: the item buttons do nothing.
-            Assert.Equal("", Notification);
+            Assert.Equal("", Session.Note);
             Assert.NotNull(GameObject.Find("Pool Menu"));
 
             session.Run("click Close", "wait 2");
@@ -147,24 +120,24 @@ namespace Residuum.Tests
         [Fact]
         public void RefineryRefinesWhatAMinionBringsAndStoresTheOutputInThePool()
         {
-            var session = Start(debug: true);
+            var session = Session.Placed(debug: true, minion: true);
             var tile = Build(session, "Smelter1");
             var smelter = (SmelterBase)tile.structure;
             var pool = PuppetMaster.PoolTile.Inventory.ItemValue;
             pool[Inventory.Type.Iron] = 100;
 
-            session.Run(Option(tile, "Refine"));
+            Session.Pick(session, tile, "Refine");
             Assert.Contains("Smelt Dust: 0", Lines(session.Run("texts")));
             session.Run("click Smelt Input", "click Iron");
             Assert.Null(GameObject.Find("Pool Menu"));
             Assert.Equal(Inventory.Type.Iron, smelter.selectedResource);
-            Until(session, () => TaskQueue.Tasks.Count == 0 && tile.Inventory.ItemValue[Inventory.Type.Iron] == 10);
+            Session.RunUntil(session, () => TaskQueue.Tasks.Count == 0 && tile.Inventory.ItemValue[Inventory.Type.Iron] == 10, "wait 1", 60);
             Assert.Equal(90, pool[Inventory.Type.Iron]);
             Assert.Equal(10, tile.Inventory.ItemValue[Inventory.Type.Iron]);
 
             // Dust keeps coming until the refinery is full; then the rest goes back.
-            session.Run(Option(tile, "Fuel"));
-            Until(session, () => Notification == "That refinery is full.");
+            Session.Pick(session, tile, "Fuel");
+            Session.RunUntil(session, () => Session.Note == "That refinery is full.", "wait 1", 60);
             Assert.Equal(smelter.maxInventory, tile.Inventory.ItemValue[Inventory.Type.Dust]);
             var input = tile.Inventory.ItemValue[Inventory.Type.Iron];
             var output = smelter.smelterInv.ItemValue[Inventory.Type.Iron];
@@ -175,8 +148,8 @@ namespace Residuum.Tests
             Assert.Contains("Smelt Input Amount: " + input, shown);
             Assert.Contains("Smelt Output Amount: " + output, shown);
 
-            session.Run(Option(tile, "Store"));
-            Until(session, () => pool[Inventory.Type.Iron] > 90 && TaskQueue.Tasks.Count == 0);
+            Session.Pick(session, tile, "Store");
+            Session.RunUntil(session, () => pool[Inventory.Type.Iron] > 90 && TaskQueue.Tasks.Count == 0, "wait 1", 60);
             session.Run("wait 3");
             var stored = pool[Inventory.Type.Iron] - 90;
             Assert.True(stored >= output);
@@ -186,7 +159,7 @@ namespace Residuum.Tests
         [Fact]
         public void SmelterPaysOneDustPerFiveItemsAndAPoweredOneNeedsPowerInstead()
         {
-            var session = Start(debug: true);
+            var session = Session.Placed(debug: true, minion: true);
             var tile = Build(session, "Smelter1");
             var smelter = (SmelterBase)tile.structure;
             var inventory = tile.Inventory.ItemValue;
@@ -213,24 +186,24 @@ namespace Residuum.Tests
             Assert.Equal(4, advanced.smelterInv.ItemValue[Inventory.Type.Iron]);
 
             // Its menu has no fuel slot.
-            session.Run(Option(advancedTile, "Refine"));
+            Session.Pick(session, advancedTile, "Refine");
             Assert.DoesNotContain(Lines(session.Run("texts")), line => line.StartsWith("Smelt Dust"));
         }
 
         [Fact]
         public void CraftOnACraftingStationOpensTheCraftingMenu()
         {
-            var session = Start(debug: true);
+            var session = Session.Placed(debug: true, minion: true);
             var tile = Build(session, "Crafter1");
-            session.Run(Option(tile, "Craft"));
+            Session.Pick(session, tile, "Craft");
             Assert.NotNull(GameObject.Find("Crafting Menu"));
         }
 
         [Fact]
         public void PoolMenuRefusesAlloysDustAndResiduumAndSendsARawResource()
         {
-            var session = Start(debug: true, minion: false);
-            var alloy = Session.Find<ZoomOverlay>("Zoom Overlay").alloySmeltMenu;
+            var session = Session.Placed(debug: true);
+            var alloy = Session.Overlay.alloySmeltMenu;
             // Nothing in the game opens the alloy menu.
             alloy.SetActive(true);
             session.Run("frames 1", "click Alloy Input 1");
@@ -243,9 +216,9 @@ namespace Residuum.Tests
                          ("Magisteel", "You cannot refine an alloy as it is already in it's purest form."),
                      })
             {
-                NotificationText.text = "";
+                Session.NotificationText.text = "";
                 session.Run("click " + type);
-                Assert.Equal(notice, Notification);
+                Assert.Equal(notice, Session.Note);
                 Assert.NotNull(GameObject.Find("Pool Menu"));
             }
 

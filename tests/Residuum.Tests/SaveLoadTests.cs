@@ -27,11 +27,10 @@ namespace Residuum.Tests
         private static T At<T>(int i, int j) where T : Structure.Structure =>
             (T)Factory.TilesWithStructures.Single(pair => pair.Key.position == new Vector2(i, j)).Value;
 
-        /// <summary>"I J" of the n-th empty tile of the placed node (resources spread at random).</summary>
-        private static string Empty(int n)
+        /// <summary>"I J" of the first empty tile of the placed node (resources spread at random).</summary>
+        private static string Empty()
         {
-            var tile = Session.Find<Interaction.Interaction>("Main").nodes.Last().tiles.SelectMany(column => column)
-                .Where(t => t.StructureType == Structure.Structure.Type.Nothing).ElementAt(n);
+            var tile = Session.EmptyTile;
             return tile.position.x + " " + tile.position.y;
         }
 
@@ -41,7 +40,7 @@ namespace Residuum.Tests
             var session = Session.NewGame(debug: true);
             session.Run(PlaceTheNode);
             session.Run("tap tile 4 4", "wait 2", "press zoom 4 4", "drag Incubate", "release", "wait 1",
-                "press zoom " + Empty(0), "drag Build", "release", "frames 2", "click ThinkingSpotButton", "wait 3",
+                "press zoom " + Empty(), "drag Build", "release", "frames 2", "click ThinkingSpotButton", "wait 3",
                 "tap tile 4 4", "wait 2", "press zoom 7 7", "drag Collect", "release", "frames 2", "click Mine2Button", "wait 3");
             Assert.NotEmpty(TaskQueue.Tasks);
             session.Run("click Save & Exit");
@@ -56,7 +55,7 @@ namespace Residuum.Tests
             session.Run("frames 5", "click Load Game");
             session.Until("main").Run("frames 2");
             Assert.False(Residuum.DebugMode);
-            Assert.Single(Session.Find<Interaction.Interaction>("Main").placeableNodes);
+            Assert.Single(Session.Interaction.placeableNodes);
             Assert.Empty(TaskQueue.Tasks);
             Assert.Empty(PuppetMaster.Minions);
 
@@ -72,7 +71,7 @@ namespace Residuum.Tests
             output += session.Run("press zoom 4 4", "drag Incubate", "release", "wait 1", "press zoom 4 4", "drag Incubate", "release", "frames 2");
             Assert.Single(PuppetMaster.Minions);
             Assert.Contains("Notification Text: The pool has too many minions already.", session.Run("texts"));
-            output += session.Run("press zoom " + Empty(0), "drag Build", "release", "frames 2", "click DirtWallButton", "wait 20");
+            output += session.Run("press zoom " + Empty(), "drag Build", "release", "frames 2", "click DirtWallButton", "wait 20");
             Assert.True(Factory.TilesWithStructures.Values.Single(structure => structure is Structure.Wall.DirtWall).IsConstructed);
             Assert.DoesNotContain("Exception", output);
         }

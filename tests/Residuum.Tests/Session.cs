@@ -1,6 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
 using Residuum.Player;
+using Residuum.UI;
+using TMPro;
 using UnityEngine;
 using UnityEngine.XR.ARFoundation;
 using Xunit;
@@ -64,6 +67,46 @@ namespace Residuum.Tests
             return session.Until("main");
         }
 
+        /// <summary>A new game with its starting node placed, its zoom overlay open and (if asked) a minion incubated.</summary>
+        public static Session Placed(bool debug = false, bool minion = false)
+        {
+            var session = NewGame(debug);
+            session.Run("press 960 540", "release", "tap tile 4 4", "wait 2");
+            if (minion) Pick(session, PuppetMaster.PoolTile, "Incubate");
+            return session;
+        }
+
         public static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
+
+        public static Interaction.Interaction Interaction => Find<Interaction.Interaction>("Main");
+        public static ZoomOverlay Overlay => Find<ZoomOverlay>("Zoom Overlay");
+
+        /// <summary>Tile (i, j) of the newest node.</summary>
+        public static Tile At(int i, int j) => Interaction.nodes.Last().tiles[i][j];
+
+        /// <summary>The first empty tile of the newest node.</summary>
+        public static Tile EmptyTile => Interaction.nodes.Last().tiles.SelectMany(c => c).First(t => t.StructureType == Structure.Structure.Type.Nothing);
+
+        public static TextMeshProUGUI NotificationText => Overlay.notificationPopup.transform.GetChild(0).GetComponent<TextMeshProUGUI>();
+
+        /// <summary>The notification's text while it shows, else "".</summary>
+        public static string Note => NotificationText.gameObject.activeInHierarchy ? NotificationText.text : "";
+
+        /// <summary>Picks the option from the context menu of the tile's zoom tile.</summary>
+        public static void Pick(Session session, Tile tile, string option) =>
+            session.Run($"press zoom {tile.position.x} {tile.position.y}", "drag " + option, "release");
+
+        /// <summary>Runs the step (a tenth of a second by default) until done holds, at most the given times (a minute), then asserts it holds.</summary>
+        public static void RunUntil(Session session, Func<bool> done, string step = "frames 6", int times = 600)
+        {
+            for (var i = 0; i < times && !done(); i++) session.Run(step);
+            Assert.True(done());
+        }
+
+        /// <summary>Puts the structure's cost on its tile, as if minions had carried it there.</summary>
+        public static void PutCost(Tile tile)
+        {
+            foreach (var cost in tile.structure.ResourceCost) tile.Inventory.ItemValue[cost.Key] = cost.Value;
+        }
     }
 }
