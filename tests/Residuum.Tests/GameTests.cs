@@ -180,6 +180,8 @@ namespace Residuum.Tests
             session.Run("click DirtHoleButton");
             var hole = Session.At(1, 1);
             Session.RunUntil(session, () => hole.structure.IsConstructed);
+            // A hole finished at the end of a frame makes its first unit in the next one.
+            session.Run("frames 1");
             var dirt = hole.Inventory.ItemValue[Inventory.Type.Dirt];
             session.Run("wait 3.05");
             Assert.Equal(dirt + 2, hole.Inventory.ItemValue[Inventory.Type.Dirt]);
