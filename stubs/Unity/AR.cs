@@ -8,7 +8,7 @@ using UnityEngine.XR.ARSubsystems;
 namespace UnityEngine.XR.ARSubsystems
 {
     [System.Flags]
-    public enum TrackableType { None = 0, PlaneWithinPolygon = 1, PlaneWithinBounds = 2, PlaneWithinInfinity = 4, FeaturePoint = 8 }
+    public enum TrackableType { None = 0, PlaneWithinPolygon = 1 }
 }
 
 namespace UnityEngine.XR.ARFoundation

@@ -12,21 +12,15 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         [NonSerialized] internal bool awoken, started;
-        [NonSerialized] internal Action awake, start, update, fixedUpdate, lateUpdate;
+        [NonSerialized] internal Action awake, start, update, fixedUpdate;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public void StopAllCoroutines() { foreach (var c in Engine.Coroutines.Where(c => c.owner == this)) c.done = true; }
     }
 
     public class YieldInstruction { }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal readonly float seconds;
-        public WaitForSeconds(float seconds) { this.seconds = seconds; }
-    }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -64,7 +58,6 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; } = Engine.FrameTime;
-        public static float fixedDeltaTime => Engine.FixedTime;
         public static float realtimeSinceStartup => time;
         public static int frameCount { get; internal set; }
     }
@@ -196,7 +189,6 @@ namespace UnityEngine
             mb.start = Make("Start");
             mb.update = Make("Update");
             mb.fixedUpdate = Make("FixedUpdate");
-            mb.lateUpdate = Make("LateUpdate");
         }
 
         private static void Call(Action action)
@@ -245,7 +237,6 @@ namespace UnityEngine
             _tick++;
             foreach (var mb in Running().Where(mb => mb.started)) Call(mb.update);
             Resume(c => c.waitingOn is not (WaitForFixedUpdate or WaitForEndOfFrame));
-            foreach (var mb in Running().Where(mb => mb.started)) Call(mb.lateUpdate);
             _tick++;
             Resume(c => c.waitingOn is WaitForEndOfFrame);
 
@@ -279,7 +270,6 @@ namespace UnityEngine
             WaitForFixedUpdate or WaitForEndOfFrame => c.yieldedAt < _tick,
             _ when c.yieldedFrame >= Time.frameCount => false,
             Coroutine other => other.done,
-            WaitForSeconds w => Time.time >= w.seconds,
             CustomYieldInstruction custom => !custom.keepWaiting,
             _ => true
         };
@@ -319,8 +309,7 @@ namespace UnityEngine
                     c.stack.Push(nested);
                     continue;
                 }
-                // WaitForSeconds is stored as the time it ends.
-                c.waitingOn = current is WaitForSeconds w ? new WaitForSeconds(Time.time + w.seconds) : current;
+                c.waitingOn = current;
                 c.yieldedAt = _tick;
                 c.yieldedFrame = Time.frameCount;
                 return;
@@ -367,7 +356,7 @@ namespace UnityEngine
             return CopiedFields[type] = list.ToArray();
         }
 
-        internal static Object Clone(Object original, Transform parent, bool placed, (Vector3 position, Quaternion rotation)? pose)
+        internal static Object Clone(Object original, Transform parent, (Vector3 position, Quaternion rotation)? pose)
         {
             if (original is not GameObject && original is not Component)
                 throw new ArgumentException("Instantiate takes a GameObject or a Component here");

@@ -169,7 +169,6 @@ namespace UnityEngine
         public static Color green => new(0, 1, 0);
         public static Color blue => new(0, 0, 1);
         public static Color yellow => new(1, .92156863f, .015686275f);
-        public static Color clear => new(0, 0, 0, 0);
 
         public float this[int index]
         {
@@ -205,7 +204,6 @@ namespace UnityEngine
     {
         public Vector3 center, size;
         public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-        public Vector3 extents => size / 2f;
     }
 
     public struct Ray

@@ -25,8 +25,6 @@ namespace UnityEngine
     {
         private readonly Dictionary<int, float> _floats = new();
         public void SetFloat(int nameID, float value) => _floats[nameID] = value;
-        public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
-        public float GetFloat(int nameID) => _floats.TryGetValue(nameID, out var v) ? v : 0f;
         internal void CopyFrom(MaterialPropertyBlock other)
         {
             _floats.Clear();

@@ -63,7 +63,6 @@ namespace UnityEngine.Events
     {
         public List<UnityAction> listeners = new();
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveAllListeners() => listeners.Clear();
         public void Invoke()
         {
             InvokePersistent(null);
@@ -109,7 +108,7 @@ namespace UnityEngine.EventSystems
         public GameObject gameObject { get; set; }
     }
 
-    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
+    public enum EventTriggerType { PointerDown = 2, PointerClick = 4, Drag = 5 }
 
     public class EventTrigger : MonoBehaviour
     {
@@ -184,8 +183,7 @@ namespace UnityEngine.UI
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
         public float spacing;
-        public bool childControlWidth = true, childControlHeight = true;
-        public bool childForceExpandWidth = true, childForceExpandHeight = true;
+        public bool childControlWidth = true;
         public bool reverseArrangement;
     }
 
