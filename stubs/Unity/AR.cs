@@ -47,8 +47,10 @@ namespace UnityEngine.XR.ARFoundation
             var camera = Camera.main;
             if (!ARSession.deviceAvailable || !camera) return false;
             var ray = camera.ScreenPointToRay(screenPoint);
-            if (ray.direction.y >= 0 == ray.origin.y >= 0 || System.Math.Abs(ray.direction.y) < 1e-6f) return false;
-            var point = ray.GetPoint(-ray.origin.y / ray.direction.y * ray.direction.magnitude);
+            // The distance along the ray to y = 0; none when the ray runs parallel to it or away from it.
+            var distance = -ray.origin.y / ray.direction.y;
+            if (System.Math.Abs(ray.direction.y) < 1e-6f || distance < 0) return false;
+            var point = ray.GetPoint(distance);
             hitResults.Add(new ARRaycastHit { pose = new Pose(new Vector3(point.x, 0, point.z), Quaternion.identity) });
             return true;
         }
