@@ -137,8 +137,8 @@ namespace Residuum.Player
 
         private void Texts()
         {
-            foreach (var root in Scenes.Roots.ToList())
-                if (root && root.activeInHierarchy) Texts(root.transform);
+            foreach (var root in Object.FindObjectsOfType<Transform>().Where(t => !t.parent))
+                Texts(root);
         }
 
         private void Texts(Transform t)

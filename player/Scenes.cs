@@ -17,16 +17,6 @@ namespace Residuum.Player
 {
     public static class Scenes
     {
-        /// <summary>The current scene's root objects, in creation order (the host walks them for `texts`).</summary>
-        public static readonly List<GameObject> Roots = new();
-
-        private static GameObject Root(string name)
-        {
-            var go = Obj(name);
-            Roots.Add(go);
-            return go;
-        }
-
         public static void Register()
         {
             Engine.RegisterScene(Residuum.LoadSceneName, BuildLoad);
@@ -37,7 +27,6 @@ namespace Residuum.Player
         private static Transform Canvas()
         {
             var canvas = Widget("Canvas", null, 0, 0, Screen.width, Screen.height);
-            Roots.Add(canvas);
             canvas.AddComponent<Canvas>();
             canvas.AddComponent<GraphicRaycaster>();
             return canvas.transform;
@@ -47,9 +36,8 @@ namespace Residuum.Player
 
         private static void BuildLoad()
         {
-            Roots.Clear();
             var canvas = Canvas();
-            var load = Root("Load").AddComponent<Load>();
+            var load = Obj("Load").AddComponent<Load>();
             load.loadingBarForeground = Img("Loading Bar", canvas, 960, 500);
             load.loadingBarText = Label("Loading Text", canvas, "Loading", 960, 560);
 
@@ -100,10 +88,9 @@ namespace Residuum.Player
 
         private static void BuildMenu()
         {
-            Roots.Clear();
-            Root("EventSystem").AddComponent<EventSystem>();
+            Obj("EventSystem").AddComponent<EventSystem>();
             var canvas = Canvas();
-            var menu = Root("Menu").AddComponent<Menu>();
+            var menu = Obj("Menu").AddComponent<Menu>();
 
             var mainPanel = Widget("Main Menu", canvas, 960, 540, 400, 600);
             var options = Widget("Options Menu", canvas, 960, 540, 400, 600);
@@ -136,16 +123,15 @@ namespace Residuum.Player
 
         private static void BuildMain()
         {
-            Roots.Clear();
             // Creation order sets update order: Interaction runs before the UI.
-            var mainObject = Root("Main");
+            var mainObject = Obj("Main");
             var main = mainObject.AddComponent<Main>();
             var interaction = mainObject.AddComponent<Interaction.Interaction>();
             var saveExit = mainObject.AddComponent<SaveExit>();
-            var nodeParent = Root("Nodes").transform;
-            var minionParent = Root("Minions").transform;
-            var gremlinParent = Root("Gremlins").transform;
-            var pooler = Root("Object Pooler").AddComponent<ObjectPooler>();
+            var nodeParent = Obj("Nodes").transform;
+            var minionParent = Obj("Minions").transform;
+            var gremlinParent = Obj("Gremlins").transform;
+            var pooler = Obj("Object Pooler").AddComponent<ObjectPooler>();
             pooler.objectToPool = BulletPrefab();
             pooler.amountToPool = 20;
 

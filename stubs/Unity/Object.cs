@@ -30,6 +30,10 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             (T)Engine.Clone(original, null, (position, rotation));
 
+        /// <summary>The live components of type T on active objects, in creation order.</summary>
+        public static T[] FindObjectsOfType<T>() where T : Object =>
+            Engine.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
+
         /// <summary>Removed at the end of the frame; until then it still compares as alive.</summary>
         public static void Destroy(Object obj) { if (obj) Engine.DestroyQueue.Add(obj); }
         public static void DestroyImmediate(Object obj) { if (obj) Engine.DestroyNow(obj); }
