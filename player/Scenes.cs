@@ -183,7 +183,8 @@ namespace Residuum.Player
 
             var notification = Widget("Notification", canvasTransform, w / 2, h - 120, 600, 60);
             notification.tag = "NotificationText";
-            notification.AddComponent<Animator>();
+            // Its clip for Notify ends in the animation event SetTrigger, which clears the flag.
+            notification.AddComponent<Animator>().AddClip("Notify", 2f, nameof(NotificationResizer.SetTrigger));
             notification.AddComponent<NotificationResizer>().rectTransform = notification.GetComponent<RectTransform>();
             Tmp("Notification Text", notification.transform, "", w / 2, h - 120);
             overlay.notificationPopup = notification;

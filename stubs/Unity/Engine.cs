@@ -150,6 +150,13 @@ namespace UnityEngine
         internal static void Deactivated(GameObject go)
         {
             foreach (var c in Coroutines.Where(c => !c.owner.gameObject.activeInHierarchy)) c.done = true;
+            // As in Unity, an animator whose object goes inactive forgets its bools and stops its clips.
+            void Rebind(Transform t)
+            {
+                foreach (var animator in t.gameObject.components.OfType<Animator>()) animator.Rebind();
+                foreach (Transform child in t) Rebind(child);
+            }
+            Rebind(go.transform);
         }
 
         private static void AwakeTree(GameObject go)
@@ -189,6 +196,13 @@ namespace UnityEngine
             mb.start = Make("Start");
             mb.update = Make("Update");
             mb.fixedUpdate = Make("FixedUpdate");
+        }
+
+        /// <summary>Calls the named method on each of the object's behaviours that has it, as Unity's SendMessage does.</summary>
+        internal static void SendMessage(GameObject go, string name)
+        {
+            foreach (var mb in go.components.OfType<MonoBehaviour>().ToList())
+                if (Message(mb.GetType(), name) is { } m) Call(() => m.Invoke(mb, null));
         }
 
         private static void Call(Action action)
@@ -237,6 +251,7 @@ namespace UnityEngine
             _tick++;
             foreach (var mb in Running().Where(mb => mb.started)) Call(mb.update);
             Resume(c => c.waitingOn is not (WaitForFixedUpdate or WaitForEndOfFrame));
+            Animator.EndClips();
             _tick++;
             Resume(c => c.waitingOn is WaitForEndOfFrame);
 

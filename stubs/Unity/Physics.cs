@@ -86,10 +86,45 @@ namespace UnityEngine
                 return hash;
             }
         }
-        public void SetBool(int id, bool value) => (_bools ??= new Dictionary<int, bool>())[id] = value;
+        /// <summary>Turning a bool on starts its clip, if it has one, from the beginning; turning it off stops it.</summary>
+        public void SetBool(int id, bool value)
+        {
+            if (GetBool(id) == value) return;
+            (_bools ??= new Dictionary<int, bool>())[id] = value;
+            Playing.RemoveAll(p => p.animator == this && p.id == id);
+            if (value && _clips != null && _clips.TryGetValue(id, out var clip)) Playing.Add((this, id, Time.time + clip.length));
+        }
         public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
         public bool GetBool(int id) => _bools != null && _bools.TryGetValue(id, out var v) && v;
         public bool GetBool(string name) => GetBool(StringToHash(name));
+
+        // What the host's scenes give an animator in place of Unity's controller: clips started by a bool.
+        private static readonly List<(Animator animator, int id, float end)> Playing = new();
+        private Dictionary<int, (float length, string endEvent)> _clips;
+
+        /// <summary>
+        /// A clip that plays while the bool is on; once it has played for its length, the method named
+        /// endEvent is called on the object's behaviours, as Unity calls an animation event.
+        /// </summary>
+        public void AddClip(string boolName, float length, string endEvent) =>
+            (_clips ??= new Dictionary<int, (float, string)>())[StringToHash(boolName)] = (length, endEvent);
+
+        internal void Rebind()
+        {
+            _bools = null;
+            Playing.RemoveAll(p => p.animator == this);
+        }
+
+        /// <summary>Run by the engine after Update: calls the end event of every clip whose time is up.</summary>
+        internal static void EndClips()
+        {
+            foreach (var p in Playing.Where(p => Time.time >= p.end - 1e-4f).ToList())
+            {
+                Playing.Remove(p);
+                if (p.animator && p.animator.enabled)
+                    Engine.SendMessage(p.animator.gameObject, p.animator._clips[p.id].endEvent);
+            }
+        }
     }
 
     public struct LayerMask

@@ -199,7 +199,7 @@ namespace Residuum.Tests
             Assert.Equal("The pool has too many minions already. Try building some more houses.", Session.Note);
             var notify = Animator.StringToHash("Notify");
             Assert.True(popup.GetComponent<Animator>().GetBool(notify));
-            popup.GetComponent<NotificationResizer>().SetTrigger();
+            session.Run("wait 3");
             Assert.False(popup.GetComponent<Animator>().GetBool(notify));
 
             // Back to the menu and into a new game: the new scene's banner shows the next notification.
