@@ -1,6 +1,7 @@
 // A stand-in for the Unity engine: AR Foundation as an AR device would answer it. With no device
-// (the default) the session settles on Unsupported; with one, on Ready, and ray casts hit the floor
-// plane y = 0 as a detected plane would.
+// (the default) the session settles on Unsupported; with one, on Ready, then on SessionTracking once
+// an ARSession runs. Its one detected plane is the floor y = 0: ray casts hit it, and the plane
+// manager makes one plane for it.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.XR.ARSubsystems;
@@ -27,11 +28,23 @@ namespace UnityEngine.XR.ARFoundation
             yield return null;
             state = deviceAvailable ? ARSessionState.Ready : ARSessionState.Unsupported;
         }
+
+        private void Start()
+        {
+            if (deviceAvailable) state = ARSessionState.SessionTracking;
+        }
     }
 
     public class ARPlaneManager : MonoBehaviour
     {
         public GameObject planePrefab;
+        private GameObject _plane;
+
+        /// <summary>Once the session tracks, the floor shows as one plane made from planePrefab, under this session origin.</summary>
+        private void Update()
+        {
+            if (!_plane && planePrefab && ARSession.state == ARSessionState.SessionTracking) _plane = Instantiate(planePrefab, transform);
+        }
     }
 
     public struct ARRaycastHit

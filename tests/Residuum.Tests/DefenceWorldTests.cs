@@ -232,7 +232,7 @@ namespace Residuum.Tests
             var session = Session.NewGame(ar: true);
             session.Run("frames 2");
             Assert.IsType<global::Residuum.Interaction.Paradigms.Environment.Augmented>(global::Residuum.Interaction.Interaction.Environment);
-            Assert.Same(Residuum.VisiblePlanePrefab, PlaneManager.planePrefab);
+            Assert.Same(PlaneManager.transform, GameObject.Find("Visible Plane(Clone)").transform.parent);
             session.Run("press 960 700", "release");
             var ray = Camera.main.ScreenPointToRay(new Vector2(960, 700));
             var hit = ray.origin + ray.direction * (-ray.origin.y / ray.direction.y);
@@ -242,7 +242,7 @@ namespace Residuum.Tests
             session = new Session(ar: true).Until("menu");
             session.Run("frames 5", "click Options", "toggle AR Planes Visible off", "click Back", "click New Game");
             session.Until("main").Run("frames 2");
-            Assert.Same(Residuum.InvisiblePlanePrefab, PlaneManager.planePrefab);
+            Assert.Same(PlaneManager.transform, GameObject.Find("Invisible Plane(Clone)").transform.parent);
         }
 
         // ---- the rules they rest on ----
