@@ -251,7 +251,9 @@ namespace Residuum.Player
                 new Touch { fingerId = 1, position = centre + half, deltaPosition = step, deltaTime = Engine.FrameTime, phase = TouchPhase.Moved },
             };
             Frames(1);
+            // A frame with the touches put back, so the next press counts as a new touch.
             Input.touches = before;
+            Frames(1);
         }
     }
 }

@@ -224,6 +224,8 @@ namespace Residuum.Tests
             Assert.True(camera.transform.position.x < start.x - 0.9f);
             session.Run("pinch 20");
             Assert.Equal(40f, camera.fieldOfView, 3);
+            session.Run("tap tile 4 4", "wait 2");
+            Assert.True(Session.Overlay.open);
         }
 
         [Fact]
