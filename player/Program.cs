@@ -2,6 +2,7 @@
 // Start options, then the scene "load" and one typed command per line until EOF, quit or Application.Quit.
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.XR.ARFoundation;
 
@@ -53,8 +54,9 @@ namespace Residuum.Player
                 }
                 catch (Exception e)
                 {
-                    // As in Unity, a script's exception is logged and the player goes on.
-                    Debug.LogException(e);
+                    // As in Unity, a script's exception is logged and the player goes on. A button's or
+                    // trigger's script is called through reflection, which wraps what it throws.
+                    Debug.LogException(e is TargetInvocationException { InnerException: { } inner } ? inner : e);
                 }
             }
             return 0;
