@@ -24,7 +24,7 @@ namespace UnityEngine
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
-        public abstract bool keepWaiting { get; }
+        internal abstract bool keepWaiting { get; }
         public object Current => null;
         public bool MoveNext() => keepWaiting;
         public void Reset() { }
@@ -34,14 +34,14 @@ namespace UnityEngine
     {
         private readonly float _until;
         public WaitForSecondsRealtime(float time) { _until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting => Time.realtimeSinceStartup < _until;
+        internal override bool keepWaiting => Time.realtimeSinceStartup < _until;
     }
 
     public sealed class WaitUntil : CustomYieldInstruction
     {
         private readonly Func<bool> _predicate;
         public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting => !_predicate();
+        internal override bool keepWaiting => !_predicate();
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -58,15 +58,15 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; } = Engine.FrameTime;
-        public static float realtimeSinceStartup => time;
-        public static int frameCount { get; internal set; }
+        internal static float realtimeSinceStartup => time;
+        internal static int frameCount { get; set; }
     }
 
     /// <summary>The host's side of the stand-in: scenes, the frame loop, assets and the pointer.</summary>
     public static class Engine
     {
         public const float FrameTime = 1f / 60f;
-        public const float FixedTime = 0.02f;
+        internal const float FixedTime = 0.02f;
 
         private static readonly Dictionary<string, Action> Scenes = new(StringComparer.OrdinalIgnoreCase);
         private static readonly List<GameObject> Objects = new();
@@ -366,7 +366,7 @@ namespace UnityEngine
             {
                 var stub = t.Assembly == typeof(Engine).Assembly;
                 list.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .Where(f => !f.IsNotSerialized && !f.IsInitOnly && (stub || f.IsPublic || f.IsDefined(typeof(SerializeField)))));
+                    .Where(f => !f.IsNotSerialized && !f.IsInitOnly && (stub || f.IsPublic)));
             }
             return CopiedFields[type] = list.ToArray();
         }

@@ -6,8 +6,8 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum KeyCode { None, A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, Space, Escape, Return }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public enum CursorLockMode { None, Locked, Confined }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
+    public enum CursorLockMode { None, Locked }
 
     public struct Touch
     {

@@ -8,7 +8,6 @@ using System.Reflection;
 namespace UnityEngine
 {
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
 
     public class Object
     {
@@ -43,7 +42,6 @@ namespace UnityEngine
     {
         [NonSerialized] internal readonly List<Component> components = new();
         [NonSerialized] internal bool asset;
-        [NonSerialized] internal bool awoken;
         private bool _activeSelf = true;
         public string tag = "Untagged";
         public int layer;
@@ -166,7 +164,7 @@ namespace UnityEngine
             else if (!gameObject.activeInHierarchy && wasActive) Engine.Deactivated(gameObject);
         }
 
-        public Vector3 lossyScale => _parent ? Vector3.Scale(_parent.lossyScale, localScale) : localScale;
+        internal Vector3 lossyScale => _parent ? Vector3.Scale(_parent.lossyScale, localScale) : localScale;
 
         public Vector3 position
         {
@@ -184,8 +182,8 @@ namespace UnityEngine
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 right => rotation * Vector3.right;
 
-        public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
-        public Vector3 InverseTransformPoint(Vector3 p)
+        internal Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
+        internal Vector3 InverseTransformPoint(Vector3 p)
         {
             var local = Quaternion.Inverse(rotation) * (p - position);
             var s = lossyScale;

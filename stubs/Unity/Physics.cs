@@ -94,9 +94,7 @@ namespace UnityEngine
             Playing.RemoveAll(p => p.animator == this && p.id == id);
             if (value && _clips != null && _clips.TryGetValue(id, out var clip)) Playing.Add((this, id, Time.time + clip.length));
         }
-        public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
         public bool GetBool(int id) => _bools != null && _bools.TryGetValue(id, out var v) && v;
-        public bool GetBool(string name) => GetBool(StringToHash(name));
 
         // What the host's scenes give an animator in place of Unity's controller: clips started by a bool.
         private static readonly List<(Animator animator, int id, float end)> Playing = new();
@@ -133,7 +131,7 @@ namespace UnityEngine
         public int value;
         public static implicit operator int(LayerMask mask) => mask.value;
         public static implicit operator LayerMask(int value) => new() { value = value };
-        public static int NameToLayer(string layerName) => Array.IndexOf(Layers, layerName);
+        internal static int NameToLayer(string layerName) => Array.IndexOf(Layers, layerName);
         public static int GetMask(params string[] layerNames) =>
             layerNames.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (mask, l) => mask | 1 << l);
     }
@@ -147,11 +145,10 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center;
         public Vector3 size = Vector3.one;
 
-        // Works in the box's own space, where it is axis-aligned.
-        private (Vector3 min, Vector3 max) Box => (center - size / 2f, center + size / 2f);
+        // Works in the box's own space, where it is axis-aligned and centred.
+        private (Vector3 min, Vector3 max) Box => (-size / 2f, size / 2f);
 
         internal override bool Raycast(Ray ray, out float distance)
         {
@@ -186,40 +183,6 @@ namespace UnityEngine
             var closest = new Vector3(Math.Clamp(p.x, min.x, max.x), Math.Clamp(p.y, min.y, max.y), Math.Clamp(p.z, min.z, max.z));
             return Vector3.Distance(point, transform.TransformPoint(closest));
         }
-    }
-
-    public class SphereCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f;
-
-        private float WorldRadius
-        {
-            get
-            {
-                var s = transform.lossyScale;
-                return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
-            }
-        }
-
-        internal override bool Raycast(Ray ray, out float distance)
-        {
-            var c = transform.TransformPoint(center);
-            var r = WorldRadius;
-            var m = ray.origin - c;
-            var b = Vector3.Dot(m, ray.direction);
-            var disc = b * b - (Vector3.Dot(m, m) - r * r);
-            distance = 0;
-            if (disc < 0) return false;
-            var t = -b - MathF.Sqrt(disc);
-            if (t < 0) t = -b + MathF.Sqrt(disc);
-            if (t < 0) return false;
-            distance = t;
-            return true;
-        }
-
-        internal override float DistanceTo(Vector3 point) =>
-            Math.Max(0, Vector3.Distance(point, transform.TransformPoint(center)) - WorldRadius);
     }
 
     public struct RaycastHit

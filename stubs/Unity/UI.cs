@@ -29,7 +29,7 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
 
     /// <summary>A call a scene file stores: a target object, a method name and its arguments.</summary>
-    public class PersistentCall
+    internal class PersistentCall
     {
         public Object target;
         public string methodName;
@@ -47,7 +47,7 @@ namespace UnityEngine.Events
 
     public abstract class UnityEventBase
     {
-        public List<PersistentCall> persistentCalls = new();
+        internal List<PersistentCall> persistentCalls = new();
 
         /// <summary>What a scene file holds for this event; Instantiate re-points the target to the copy.</summary>
         public void AddPersistentListener(Object target, string methodName, params object[] args) =>
@@ -61,7 +61,7 @@ namespace UnityEngine.Events
 
     public class UnityEvent : UnityEventBase
     {
-        public List<UnityAction> listeners = new();
+        internal List<UnityAction> listeners = new();
         public void AddListener(UnityAction call) => listeners.Add(call);
         public void Invoke()
         {
@@ -72,7 +72,7 @@ namespace UnityEngine.Events
 
     public class UnityEvent<T0> : UnityEventBase
     {
-        public List<UnityAction<T0>> listeners = new();
+        internal List<UnityAction<T0>> listeners = new();
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
         public void Invoke(T0 arg0)
         {
@@ -192,7 +192,10 @@ namespace UnityEngine.UI
 
     public class GraphicRaycaster : MonoBehaviour
     {
-        /// <summary>Reports the UI object the host's pointer is over, when it lies under this raycaster.</summary>
+        /// <summary>
+        /// Answers with the host's pointer target (Engine.PointerOver), whatever the event's position,
+        /// when that target lies under this raycaster.
+        /// </summary>
         public void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
         {
             var over = Engine.PointerOver;
