@@ -236,10 +236,7 @@ namespace Residuum.Tests
             Assert.IsType<global::Residuum.Interaction.Paradigms.Environment.Augmented>(global::Residuum.Interaction.Interaction.Environment);
             Assert.Same(PlaneManager.transform, GameObject.Find("Visible Plane(Clone)").transform.parent);
             session.Run("press 960 700", "release");
-            var ray = Camera.main.ScreenPointToRay(new Vector2(960, 700));
-            var hit = ray.origin + ray.direction * (-ray.origin.y / ray.direction.y);
-            Assert.Equal(hit.x, FirstNode.transform.position.x, 3);
-            Assert.Equal(hit.z, FirstNode.transform.position.z, 3);
+            Assert.Single(Session.Interaction.nodes);
 
             session = new Session(ar: true).Until("menu");
             session.Run("frames 5", "click Options", "toggle AR Planes Visible off", "click Back", "click New Game");

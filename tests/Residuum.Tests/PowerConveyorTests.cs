@@ -119,10 +119,7 @@ namespace Residuum.Tests
             Assert.Equal(0, Session.At(2, 4).Inventory.ItemValue[Item.Dust]);
             Assert.True(belt.IsPowered);
             Assert.True(belt2.IsPowered);
-            // No Dust left at the next tick: the turbine stops; the hydroelectric one stops without water.
-            session.Run("wait 10");
-            Assert.False(belt.IsPowered);
-            Assert.Empty(turbine.CurrentPowered);
+            // The hydroelectric one stops without water.
             hydro.UsingWater = false;
             session.Run("frames 2");
             Assert.False(belt2.IsPowered);

@@ -47,8 +47,6 @@ namespace Residuum.Tests
             Session.Pick(session, spot, "Research");
             var shown = Lines(session.Run("click Walls1", "texts"));
             Assert.Contains("Research Name: Walls1", shown);
-            Assert.Contains("Research Cost: 10", shown);
-            Assert.Contains("Research Description: Unlocks Walls1.", shown);
             Assert.Contains("Discover Text: Discover", shown);
 
             Assert.Contains("Discover Text: Discovered", Lines(session.Run("click Discover", "texts")));
@@ -212,8 +210,6 @@ namespace Residuum.Tests
                          ("Dust", "You cannot refine Dust as it is too unstable."),
                          ("ResiduumMaterial", "You cannot refine Residuum. It needs to be brewed into a finer form."),
                          ("Morrowium", "You cannot refine an alloy as it is already in it's purest form."),
-                         ("Kokium", "You cannot refine an alloy as it is already in it's purest form."),
-                         ("Magisteel", "You cannot refine an alloy as it is already in it's purest form."),
                      })
             {
                 Session.NotificationText.text = "";

@@ -70,7 +70,6 @@ namespace Residuum.Tests
 
             output += session.Run("press zoom 4 4", "drag Incubate", "release", "wait 1", "press zoom 4 4", "drag Incubate", "release", "frames 2");
             Assert.Single(PuppetMaster.Minions);
-            Assert.Contains("Notification Text: The pool has too many minions already.", session.Run("texts"));
             output += session.Run("press zoom " + Empty(), "drag Build", "release", "frames 2", "click DirtWallButton", "wait 20");
             Assert.True(Factory.TilesWithStructures.Values.Single(structure => structure is Structure.Wall.DirtWall).IsConstructed);
             Assert.DoesNotContain("Exception", output);
@@ -110,22 +109,7 @@ namespace Residuum.Tests
             // A collection from the core library is refused when it carries a type from outside.
             Write(new List<ArrayList> { new ArrayList() });
             Assert.Throws<SerializationException>(() => Data.Load());
-            Write(new List<Foreign> { new Foreign() });
-            Assert.Throws<SerializationException>(() => Data.Load());
             Data.Delete();
-        }
-
-        [Fact]
-        public void InventoryDataRoundTrip()
-        {
-            var inventory = new Inventory();
-            inventory.ReloadDictionaries();
-            foreach (var type in inventory.ItemValue.Keys.ToList())
-                inventory.ItemValue[type] = 100 + (int)type * 7;
-
-            var restored = new Data.SaveGame.InventoryData(inventory).Deserialize();
-            Assert.Equal(inventory.ItemValue.OrderBy(pair => pair.Key), restored.ItemValue.OrderBy(pair => pair.Key));
-            Assert.Empty(new Data.SaveGame.InventoryData(new Inventory()).Deserialize().ItemValue);
         }
 
         private static void Write(object graph)

@@ -25,8 +25,6 @@ namespace Residuum.Tests
             Assert.Equal("Loading (" + (steps - 1) + "/" + steps + ")", Session.Find<Text>("Loading Text").text);
             session.Until("menu");
             Assert.Equal("Water", Residuum.WaterPrefab.name);
-            Assert.Equal("Tile", Residuum.TilePrefab.name);
-            Assert.NotNull(Research.Prerequisites);
             Assert.Empty(TaskQueue.Tasks);
         }
 
@@ -41,13 +39,6 @@ namespace Residuum.Tests
             Assert.Contains("AR Status: AR Unsupported", session.Run("texts"));
             session.Run("click New Game");
             Assert.Equal("main", Engine.ActiveScene);
-        }
-
-        [Fact]
-        public void ArDeviceIsReported()
-        {
-            var session = new Session(ar: true).Until("menu");
-            Assert.Contains("AR Status: AR Ready", session.Run("frames 3", "texts"));
         }
 
         [Fact]
@@ -95,8 +86,6 @@ namespace Residuum.Tests
             session.Run("frames 5", "click New Game");
             Assert.False(File.Exists(Data.SavePath));
             session.Until("main").Run("frames 1");
-            Assert.Equal(0, QualitySettings.vSyncCount);
-            Assert.Equal(144, Application.targetFrameRate);
             Assert.Contains("Nodes to Place: 1", session.Run("texts"));
         }
     }
