@@ -33,7 +33,8 @@ namespace Residuum
 				_health = value;
 
 				// Dropping to zero or below destroys the gremlin and drops it from
-				// PuppetMaster.Gremlins, so a later wave cannot pick it.
+				// PuppetMaster.Gremlins, so a later wave cannot pick it; a later setter may still
+				// touch the destroyed object.
 				if (_health <= 0)
 				{
 					PuppetMaster.Gremlins.Remove(gameObject);

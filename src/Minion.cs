@@ -230,8 +230,8 @@ namespace Residuum
             // A smelter keeps its refined output apart from its input, so that is what is taken.
             var inventory = tile.structure is SmelterBase smelter ? smelter.smelterInv : tile.Inventory;
 
-            // With all set, the count is read from the tile at start, so items added later are not
-            // taken.
+            // With all set, the count is read from that inventory (a smelter's output) at start,
+            // so items added later are not taken.
             if (all) numToMove = inventory.ItemValue[typeToMove];
             // storeInPool overrides any callback given.
             if (storeInPool) callback = Store(PuppetMaster.PoolTile, typeToMove);

@@ -189,8 +189,7 @@ namespace Residuum.UI
         private void CheckForConstruction(Tile t)
         {
             // Checks the prefab's renderer alpha and sets IsConstructed once it reaches 1. It
-            // never clears the flag. A structure restored this way never ran Build, so its world
-            // display is taken from the prefab's Canvas here.
+            // never clears the flag.
             if (t.structure.IsConstructed) return;
             else if (t.structure.InstantiatedPrefab.transform.childCount == 0)
             {
@@ -209,6 +208,8 @@ namespace Residuum.UI
                     }
                 }
             }
+            // A structure marked constructed here, as a restored one is, never ran Build, so its
+            // world display is taken from the prefab's Canvas.
             if (t.structure.IsConstructed) t.structure.WorldDisplay = t.structure.InstantiatedPrefab.transform.Find("Canvas")?.gameObject;
         }
 
