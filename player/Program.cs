@@ -23,10 +23,7 @@ namespace Residuum.Player
                         ARSession.deviceAvailable = true;
                         break;
                     case "--data" when i + 1 < args.Length:
-                        // Data joins the save's file name straight onto this path, so it ends in a separator.
-                        var dir = Path.GetFullPath(args[++i]);
-                        Directory.CreateDirectory(dir);
-                        Application.persistentDataPath = Path.TrimEndingDirectorySeparator(dir) + Path.DirectorySeparatorChar;
+                        Application.persistentDataPath = Path.GetFullPath(args[++i]);
                         break;
                     default:
                         Console.Error.WriteLine("usage: player [--touch] [--ar] [--data DIR]");
@@ -34,6 +31,8 @@ namespace Residuum.Player
                 }
             }
 
+            // Unity's persistent data folder always exists.
+            Directory.CreateDirectory(Application.persistentDataPath);
             Input.mousePresent = !touch;
             Input.touchSupported = touch;
             Scenes.Register();

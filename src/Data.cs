@@ -12,10 +12,9 @@ namespace Residuum
 	public static class Data
 	{
 		/// <summary>
-		/// No separator is added, so the file name is joined straight onto the persistent data
-		/// folder path.
+		/// The save file inside the persistent data folder.
 		/// </summary>
-		public static readonly string SavePath = Application.persistentDataPath + "residuum.save";
+		public static readonly string SavePath = Path.Combine(Application.persistentDataPath, "residuum.save");
 
 		[System.Serializable]
 		public class SaveGame

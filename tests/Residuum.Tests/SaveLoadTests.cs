@@ -99,6 +99,13 @@ namespace Residuum.Tests
         }
 
         [Fact]
+        public void TheSaveLandsInsideTheDataFolder()
+        {
+            Session.Placed().Run("click Save & Exit");
+            Assert.True(File.Exists(Path.Combine(Session.DataFolder, "residuum.save")));
+        }
+
+        [Fact]
         public void TheBinderRefusesTypesFromOutsideTheGame()
         {
             var session = new Session().Until("menu");

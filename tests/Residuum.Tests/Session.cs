@@ -16,7 +16,7 @@ namespace Residuum.Tests
     /// <summary>A run of the player from its start at the loading scene, driven by its own commands.</summary>
     public sealed class Session
     {
-        public static readonly string DataFolder = Path.Combine(Path.GetTempPath(), "residuum-tests-" + Environment.ProcessId) + Path.DirectorySeparatorChar;
+        public static readonly string DataFolder = Path.Combine(Path.GetTempPath(), "residuum-tests-" + Environment.ProcessId);
 
         static Session()
         {
