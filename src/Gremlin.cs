@@ -160,7 +160,8 @@ namespace Residuum
 			// random sideways jitter, so several gremlins spread out around a target.
 			var tmp = _pathPositions[_path.Count - 1];
 
-			// Needs at least two path points; a one-tile path would index out of range.
+			// A one-point path (a target on the path's starting tile) keeps its point as it is.
+			if (_path.Count == 1) return;
 			if (_pathPositions[_path.Count - 2].x - _pathPositions[_path.Count - 1].x == 0)
 			{
 				if (_pathPositions[_path.Count - 2].y - _pathPositions[_path.Count - 1].y > _pathPositions[_path.Count - 1].y)

@@ -287,6 +287,18 @@ namespace Residuum.Tests
         }
 
         [Fact]
+        public void GremlinSentToThePathsFirstTileGoesOntoIt()
+        {
+            var session = Started(minion: false);
+            var target = FirstNode.tiles[8][8];
+            var gremlin = Gremlin(target, new Vector3(0.1f, 0, 0));
+            session.Run("frames 1");
+            gremlin.MoveTo(target);
+            session.Run("wait 2");
+            Assert.Same(target, gremlin.currentTile);
+        }
+
+        [Fact]
         public void StructureHealthHidesMarkersByTensAndAtZeroClearsTheTile()
         {
             var session = Started();
