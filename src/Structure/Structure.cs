@@ -103,8 +103,8 @@ namespace Residuum.Structure
         protected float _health;
 
         /// <summary>
-        /// One marker per 10 health, created in Build; the Health setters hide them by index as
-        /// health drops.
+        /// One marker per 10 health, created by MakeHealthImages; the Health setters hide them by
+        /// index as health drops.
         /// </summary>
         protected List<GameObject> HealthImages;
 
@@ -308,20 +308,7 @@ namespace Residuum.Structure
             }
 
 
-            HealthImages = new List<GameObject>();
-            if (!IsResource && this is not Conveyor && this is not Pool && this is not Monolith
-                && this is not Teleporter && InstantiatedPrefab.transform.Find("Canvas"))
-            {
-                // One marker per started 10 health: 15 health gives 2 markers, 50 gives 5.
-                for (int j = 0; j < _health / 10; j++)
-                {
-                    GameObject temp = Object.Instantiate(Residuum.HealthImagePrefab,
-                        InstantiatedPrefab.transform.Find("Canvas").GetChild(0).transform);
-                    HealthImages.Add(temp);
-                }
-
-                WorldDisplay = InstantiatedPrefab.transform.Find("Canvas").gameObject;
-            }
+            MakeHealthImages();
 
             // Update code in derived types waits for this flag, so it is set only after the
             // markers and WorldDisplay exist.
@@ -384,6 +371,30 @@ namespace Residuum.Structure
                         t.material = Residuum.blackMaterial;
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// Makes the health markers and takes the Canvas as WorldDisplay. Build calls it, and
+        /// ZoomOverlay.CheckForConstruction for a structure that never ran Build; a structure that
+        /// has its markers keeps them.
+        /// </summary>
+        public void MakeHealthImages()
+        {
+            if (HealthImages != null) return;
+            HealthImages = new List<GameObject>();
+            if (!IsResource && this is not Conveyor && this is not Pool && this is not Monolith
+                && this is not Teleporter && InstantiatedPrefab.transform.Find("Canvas"))
+            {
+                // One marker per started 10 health: 15 health gives 2 markers, 50 gives 5.
+                for (int j = 0; j < _health / 10; j++)
+                {
+                    GameObject temp = Object.Instantiate(Residuum.HealthImagePrefab,
+                        InstantiatedPrefab.transform.Find("Canvas").GetChild(0).transform);
+                    HealthImages.Add(temp);
+                }
+
+                WorldDisplay = InstantiatedPrefab.transform.Find("Canvas").gameObject;
             }
         }
 

@@ -189,9 +189,10 @@ namespace Residuum.UI
         private void CheckForConstruction(Tile t)
         {
             // Checks the prefab's renderer alpha and sets IsConstructed once it reaches 1. It
-            // never clears the flag. A structure restored this way never ran Build, so its world
-            // display is taken from the prefab's Canvas here.
-            if (t.structure.IsConstructed) return;
+            // never clears the flag. A structure restored this way, or the starting Dirt Hut that
+            // its Start marks constructed, never ran Build, so it gets its markers and world
+            // display here as Build makes them.
+            if (t.structure.IsConstructed) { }
             else if (t.structure.InstantiatedPrefab.transform.childCount == 0)
             {
                 if (t.structure.InstantiatedPrefab.GetComponent<Renderer>().material.color.a >= 1) t.structure.IsConstructed = true;
@@ -209,7 +210,7 @@ namespace Residuum.UI
                     }
                 }
             }
-            if (t.structure.IsConstructed) t.structure.WorldDisplay = t.structure.InstantiatedPrefab.transform.Find("Canvas")?.gameObject;
+            if (t.structure.IsConstructed) t.structure.MakeHealthImages();
         }
 
         private void Update()

@@ -299,6 +299,26 @@ namespace Residuum.Tests
         }
 
         [Fact]
+        public void StartingHutAndRestoredTowerHaveMarkersForTheFirstStrike()
+        {
+            var session = Started(minion: false);
+            var hut = FirstNode.tiles[4][1];
+            hut.structure.Health -= 1;
+            Assert.Equal(0, Shown(Markers(hut)));
+
+            var tile = EmptyTile();
+            var (i, j) = ((int)tile.position.x, (int)tile.position.y);
+            tile.StructureType = T.StoneTower;
+            session.Run("click Save & Exit");
+            session.Until("menu").Run("frames 5", "click Load Game");
+            session.Until("main").Run("frames 2", "press 960 540", "release", "tap tile 4 4", "wait 2");
+            tile = FirstNode.tiles[i][j];
+            Assert.True(tile.structure.IsConstructed);
+            tile.structure.Health = 20;
+            Assert.Equal(2, Shown(Markers(tile)));
+        }
+
+        [Fact]
         public void StructureHealthHidesMarkersByTensAndAtZeroClearsTheTile()
         {
             var session = Started();
