@@ -70,13 +70,16 @@ namespace Residuum.Structure
 
         /// <summary>
         /// Neighbours are resolved once here and again on each rotation. A neighbour built later is
-        /// not picked up until the belt is rotated.
+        /// not picked up until the belt is rotated. A restored tile runs this before Tile.Start has
+        /// made its inventory, when its neighbours may not exist yet; Tile.Start runs it again
+        /// afterwards.
         /// </summary>
         public override void Start()
         {
             _health = 30;
             CanBePowered = true;
-            CheckLocations();
+            if (Tile.Inventory != null)
+                CheckLocations();
             _mainCamera = Camera.main;
         }
 

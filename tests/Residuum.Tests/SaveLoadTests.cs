@@ -106,6 +106,30 @@ namespace Residuum.Tests
         }
 
         [Fact]
+        public void BeltsAndWallsSideBySideComeBackFromASave()
+        {
+            var session = Session.Placed();
+            foreach (var (i, j) in new[] { (1, 6), (2, 6) }) Session.At(i, j).StructureType = Structure.Structure.Type.ConveyorBelt;
+            foreach (var (i, j) in new[] { (6, 1), (6, 2) }) Session.At(i, j).StructureType = Structure.Structure.Type.DirtWall;
+            session.Run("click Save & Exit");
+            session.Until("menu").Run("frames 5", "click Load Game");
+            session.Until("main").Run(PlaceTheNode);
+            var output = session.Run("tap tile 4 4", "wait 2", "key H");
+            Assert.DoesNotContain("Exception", output);
+            foreach (var listed in new[] { "(4.00, 4.00) | Residuum.Structure.Pool", "(4.00, 1.00) | Residuum.Structure.House.DirtHut",
+                         "(1.00, 6.00) | Residuum.Structure.Conveyor", "(2.00, 6.00) | Residuum.Structure.Conveyor",
+                         "(6.00, 1.00) | Residuum.Structure.Wall.DirtWall", "(6.00, 2.00) | Residuum.Structure.Wall.DirtWall" })
+                Assert.Contains(listed, output);
+
+            // The walls turn toward each other as new ones do; the first belt, powered, passes its items to the second.
+            Assert.All(new[] { Session.At(6, 1), Session.At(6, 2) }, t => Assert.Equal(90f, t.structure.InstantiatedPrefab.transform.rotation.eulerAngles.y, 1));
+            Session.At(1, 6).structure.IsPowered = true;
+            Session.At(1, 6).Inventory.ItemValue[Inventory.Type.Dirt] = 4;
+            session.Run("wait 1.2");
+            Assert.Equal(4, Session.At(2, 6).Inventory.ItemValue[Inventory.Type.Dirt]);
+        }
+
+        [Fact]
         public void TheBinderRefusesTypesFromOutsideTheGame()
         {
             var session = new Session().Until("menu");

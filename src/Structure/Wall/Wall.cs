@@ -80,11 +80,13 @@ namespace Residuum.Structure.Wall
         /// <summary>
         /// Rebuilds this wall's model from its four neighbours and asks each neighbouring wall to
         /// do the same. The _checkingCorner flag stops the mutual calls from recursing forever,
-        /// because the neighbour will call back into this wall.
+        /// because the neighbour will call back into this wall. A restored tile runs this before
+        /// Tile.Start has made its inventory, when its neighbours may not exist yet; Tile.Start
+        /// runs it again afterwards.
         /// </summary>
         protected void CheckCorner()
         {
-            if (_checkingCorner)
+            if (_checkingCorner || Tile.Inventory == null)
             {
                 return;
             }
