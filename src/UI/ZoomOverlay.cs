@@ -190,7 +190,7 @@ namespace Residuum.UI
         {
             // Checks the prefab's renderer alpha and sets IsConstructed once it reaches 1. It
             // never clears the flag.
-            if (t.structure.IsConstructed) return;
+            if (t.structure.IsConstructed) { }
             else if (t.structure.InstantiatedPrefab.transform.childCount == 0)
             {
                 if (t.structure.InstantiatedPrefab.GetComponent<Renderer>().material.color.a >= 1) t.structure.IsConstructed = true;
@@ -208,9 +208,10 @@ namespace Residuum.UI
                     }
                 }
             }
-            // A structure marked constructed here, as a restored one is, never ran Build, so its
-            // world display is taken from the prefab's Canvas.
-            if (t.structure.IsConstructed) t.structure.WorldDisplay = t.structure.InstantiatedPrefab.transform.Find("Canvas")?.gameObject;
+            // A structure marked constructed here, as a restored one is, or the starting Dirt Hut
+            // that its Start marks constructed, never ran Build, so it gets its markers and world
+            // display here as Build makes them.
+            if (t.structure.IsConstructed) t.structure.MakeHealthImages();
         }
 
         private void Update()
