@@ -326,7 +326,12 @@ namespace Residuum.Structure
             // Update code in derived types waits for this flag, so it is set only after the
             // markers and WorldDisplay exist.
             IsConstructed = true;
-            minionTrans.GetComponent<Minion>().CurrentTask = null;
+            // The minion may already have taken its next task in this physics step, so the task
+            // is cleared only while it is still this tile's.
+            if (minionTrans.GetComponent<Minion>().CurrentTask?.Tile == Tile)
+            {
+                minionTrans.GetComponent<Minion>().CurrentTask = null;
+            }
         }
 
         /// <summary>

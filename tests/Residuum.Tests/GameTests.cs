@@ -172,6 +172,28 @@ namespace Residuum.Tests
         }
 
         [Fact]
+        public void OneMinionBuildsEveryWallQueuedWhileItBuilds()
+        {
+            var session = Session.Placed(debug: true, minion: true);
+            var walls = new List<Tile>();
+            void Place()
+            {
+                walls.Add(Session.EmptyTile);
+                Session.Pick(session, walls[^1], "Build");
+                session.Run("click DirtWallButton", "wait 2", "tap tile 4 4", "wait 2");
+            }
+            Place();
+            Place();
+            // The step that finishes the first wall is the one in which the minion takes the second's task.
+            Session.RunUntil(session, () => walls[0].structure.IsConstructed, "frames 1", 3600);
+            Assert.Same(walls[1], PuppetMaster.Minions[0].GetComponent<Minion>().CurrentTask?.Tile);
+            Place();
+            var output = session.Run("wait 60");
+            Assert.All(walls, wall => Assert.True(wall.structure.IsConstructed));
+            Assert.DoesNotContain("Exception", output);
+        }
+
+        [Fact]
         public void MinionsGatherStoreRemoveAndSift()
         {
             var session = Session.Placed();
