@@ -44,9 +44,10 @@ namespace Residuum
 
             public Node Deserialize()
             {
-                // Clears the global list of tiles with structures, so only one section should be
-                // restored per load.
-                Factory.TilesWithStructures.Clear();
+                // Drops the entries of sections built only to be captured and then destroyed (their
+                // tiles no longer exist), so the sections already placed keep theirs.
+                foreach (var pair in Factory.TilesWithStructures.Where(pair => pair.Key == null).ToList())
+                    Factory.TilesWithStructures.Remove(pair.Key);
                 var scale = Residuum.TilePrefab.GetComponent<Renderer>().bounds.size;
                 var node = new GameObject("Node").AddComponent<Node>();
                 node.Initialize(Pathfinder.GlobalGraph, false, false);

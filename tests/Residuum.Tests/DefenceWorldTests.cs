@@ -132,6 +132,23 @@ namespace Residuum.Tests
         }
 
         [Fact]
+        public void ASecondNodeKeepsTheFirstNodesStructuresListed()
+        {
+            var session = Started();
+            var tile = EmptyTile();
+            Place(session, tile, T.Monolith);
+            Finish(session, tile);
+            session.Run("tap tile 4 4", "wait 2", $"press zoom {tile.position.x} {tile.position.y}", "drag New Node", "release", "wait 2", "press 300 400", "release");
+            Assert.Equal(2, Session.Interaction.nodes.Count);
+            var structures = session.Run("key H");
+            Assert.Contains("Tile: (4.00, 4.00) | Residuum.Structure.Pool | Constructed: True", structures);
+            Assert.Contains("Tile: (4.00, 1.00) | Residuum.Structure.House.DirtHut | Constructed: True", structures);
+            Assert.Contains($"Tile: {tile.position} | Residuum.Structure.Monolith | Constructed: True", structures);
+            // Both nodes' 81 tiles, none of the destroyed sections (the new game's, the new node's) built only to be saved.
+            Assert.Equal(162, Structure.Factory.TilesWithStructures.Count);
+        }
+
+        [Fact]
         public void DebugModeUnlocksFillsReportsThePointerAndShowsPaths()
         {
             var session = Session.NewGame(debug: true);
