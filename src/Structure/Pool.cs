@@ -170,6 +170,10 @@ namespace Residuum.Structure
                     // Items from the save are dropped silently when the tile has no inventory.
                     if (Tile.Inventory != null) Tile.Inventory.ItemValue[item.Key] = item.Value;
                 }
+
+                // The saved minions come back once, when the tile itself starts (its inventory is
+                // made then); the type setter runs Start before that. A save of 0 brings none back.
+                if (Tile.Inventory != null && Scene.Main.loadedSaveData.minionCount > 0) CreateMinion(Scene.Main.loadedSaveData.minionCount);
             }
             else
             {

@@ -99,6 +99,37 @@ namespace Residuum.Tests
         }
 
         [Fact]
+        public void LoadGameBringsTheSavedMinionsBackOnceAndANewGameNone()
+        {
+            var session = Session.Placed(debug: true, minion: true);
+            var hut = Session.EmptyTile;
+            Session.Pick(session, hut, "Build");
+            session.Run("click DirtHutButton");
+            Session.RunUntil(session, () => hut.structure.IsConstructed);
+            session.Run("tap tile 4 4", "wait 2");
+            Session.Pick(session, Session.At(4, 4), "Incubate");
+            Assert.Equal(2, PuppetMaster.Minions.Count);
+            session.Run("click Save & Exit");
+            session.Until("menu").Run("frames 5", "click Load Game");
+            session.Until("main").Run(PlaceTheNode);
+            session.Run("tap tile 4 4", "wait 2");
+            Assert.Equal(2, PuppetMaster.Minions.Count);
+            Assert.Equal("", Session.Note);
+
+            Session.Pick(session, Session.At(4, 4), "Incubate");
+            Assert.Equal("The pool has too many minions already. Try building some more houses.", Session.Note);
+            Session.Pick(session, Session.At(7, 7), "Sift");
+            Session.Pick(session, Session.At(7, 7), "Sift");
+            Assert.Empty(TaskQueue.Tasks);
+
+            session.Run("click Save & Exit");
+            session.Until("menu").Run("frames 5", "click New Game");
+            session.Until("main").Run(PlaceTheNode);
+            session.Run("tap tile 4 4", "wait 2");
+            Assert.Empty(PuppetMaster.Minions);
+        }
+
+        [Fact]
         public void TheBinderRefusesTypesFromOutsideTheGame()
         {
             var session = new Session().Until("menu");
