@@ -340,12 +340,13 @@ namespace Residuum
                         tile.Inventory.ItemValue[typeToMove]++;
                         _inventory.ItemValue[typeToMove]--;
                     }
-                    else if (CurrentTask != null)
+                    else if (CurrentTask != null && tile == CurrentTask.Tile)
                     {
                         tile.Inventory.ItemValue[typeToMove]++;
                         _inventory.ItemValue[typeToMove]--;
                         // For a building under construction, its opacity tracks the share of its
-                        // total cost delivered, e.g. 6 of 12 gives alpha 0.5.
+                        // total cost delivered, e.g. 6 of 12 gives alpha 0.5. What a run-dry carry
+                        // brings back to the pool fades nothing.
                         var totalResources = tile.Inventory.ItemValue.Sum(pair => pair.Value);
                         StartCoroutine(tile.structure.FadeToAlpha((1f / tile.structure.TotalResources) * totalResources,
                             tile.structure.renderers));

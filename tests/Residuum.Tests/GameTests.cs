@@ -183,6 +183,15 @@ namespace Residuum.Tests
             Place();
             var output = session.Run("wait 60");
             Assert.All(walls, wall => Assert.True(wall.structure.IsConstructed));
+
+            // A pool that runs short aborts the build and the carried Dirt goes back to it.
+            var pool = Session.At(4, 4).Inventory.ItemValue;
+            pool[Inventory.Type.Dirt] = 90;
+            Place();
+            Place();
+            output += session.Run("wait 60");
+            Assert.Equal(40, pool[Inventory.Type.Dirt]);
+            Assert.Null(PuppetMaster.Minions[0].GetComponent<Minion>().CurrentTask);
             Assert.DoesNotContain("Exception", output);
         }
 
