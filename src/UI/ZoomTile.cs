@@ -422,9 +422,11 @@ namespace Residuum.UI
                                     gameTile.GetComponent<Image>().color = Color.white;
                                 }
 
-                                // Only the flag is cleared; the tile stays in the generator's
-                                // CurrentPowered list.
+                                // Clears the flag and removes the tile from the list of the
+                                // generator chosen in the electricity view.
                                 tile.structure.IsPowered = false;
+                                var generator = (GeneratorBase)(overlay.previousTile.structure);
+                                generator.CurrentPowered.Remove(tile);
                                 _electricityOverlay = false;
                             });
                         }
@@ -476,7 +478,7 @@ namespace Residuum.UI
 
                                 tile.structure.UsingWater = false;
                                 var generator = (Structure.Pump)(overlay.previousTile.structure);
-                                // Unlike Disconnect for power, this also removes the tile from the
+                                // Like Disconnect for power, this also removes the tile from the
                                 // pump's list.
                                 generator.UsingWaterList.Remove(tile);
                                 _pipeOverlay = false;

@@ -277,5 +277,21 @@ namespace Residuum.Tests
             Assert.Equal("1\n4", text.text);
             Assert.Equal(1, Session.At(2, 4).Inventory.ItemValue[Item.ResiduumMaterial]);
         }
+
+        [Fact]
+        public void DisconnectTakesTheTileOffTheGeneratorSoRunningDryCutsIt()
+        {
+            var session = Start();
+            Session.At(2, 4).Inventory.ItemValue[Item.Dust] = 2;
+            var generator = Built<GeneratorBase>(session, 2, 4, Type.Generator);
+            var belt = Built<Conveyor>(session, 2, 6, Type.ConveyorBelt);
+            string[] Pick(string option) => new[] { "tap zoom 2 4", "drag Electricity", "release", "tap zoom 2 6", "drag " + option, "release" };
+            for (var i = 0; i < 5; i++) session.Run(Pick("Power").Concat(Pick("Disconnect")).ToArray());
+            session.Run(Pick("Power"));
+            Assert.Equal(new[] { Session.At(2, 6) }, generator.CurrentPowered);
+            session.Run("wait 21");
+            Assert.Equal(0, Session.At(2, 4).Inventory.ItemValue[Item.Dust]);
+            Assert.False(belt.IsPowered);
+        }
     }
 }
