@@ -113,7 +113,7 @@ namespace Residuum.Structure
         /// tiles.Count, which assumes a square grid. If a side has no neighbour, it points at this
         /// tile and the flag is cleared, so the tile reference is never null.
         /// </summary>
-        private void CheckLocations()
+        public void CheckLocations()
         {
             switch (RotationState)
             {

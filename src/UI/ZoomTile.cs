@@ -320,6 +320,7 @@ namespace Residuum.UI
                                     ((Structure.Conveyor) tile.structure).TrueSprite = Residuum.ConveyorBeltSprite;
                                     Debug.Log(((Structure.Conveyor)tile.structure).RotationState);
                                 }
+                                ((Structure.Conveyor)tile.structure).CheckLocations();
                                 overlay.BeginClose();
                             });
 
@@ -328,6 +329,7 @@ namespace Residuum.UI
                                 ((Structure.Conveyor)tile.structure).RotationState = 0;
                                 ((Structure.Conveyor) tile.structure).TrueSprite = Residuum.ConveyorBeltSprite;
                                 Debug.Log(((Structure.Conveyor)tile.structure).RotationState);
+                                ((Structure.Conveyor)tile.structure).CheckLocations();
                                 overlay.BeginClose();
                             });
                         }

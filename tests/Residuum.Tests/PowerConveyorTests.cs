@@ -293,5 +293,22 @@ namespace Residuum.Tests
             Assert.Equal(0, Session.At(2, 4).Inventory.ItemValue[Item.Dust]);
             Assert.False(belt.IsPowered);
         }
+
+        [Fact]
+        public void ElbowAndResetTakeFromAndSendToTheBeltsNewSides()
+        {
+            var session = Start();
+            foreach (var (i, j) in new[] { (1, 6), (2, 5), (3, 6) }) Set<Structure.Smelter.Smelter>(i, j, Type.Smelter1);
+            var belt = Built<Conveyor>(session, 2, 6, Type.ConveyorBelt);
+            belt.IsPowered = true;
+            Session.At(1, 6).Inventory.ItemValue[Item.Wood] = 4;
+            Session.At(2, 5).Inventory.ItemValue[Item.Stone] = 4;
+            // State 4 takes from y-1 and sends to x+1; state 0 takes from x-1.
+            session.Run("tap zoom 2 6", "drag Elbow", "release", "wait 2");
+            Assert.Equal(4, Session.At(1, 6).Inventory.ItemValue[Item.Wood]);
+            Assert.Equal(4, Session.At(3, 6).Inventory.ItemValue[Item.Stone]);
+            session.Run("tap tile 4 4", "wait 2", "tap zoom 2 6", "drag Reset", "release", "wait 2");
+            Assert.Equal(4, Session.At(3, 6).Inventory.ItemValue[Item.Wood]);
+        }
     }
 }
