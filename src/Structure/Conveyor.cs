@@ -632,7 +632,8 @@ namespace Residuum.Structure
                 if (Tile.Inventory.ItemValue[_movedItem] > 0)
                 {
                     Tile.Inventory.ItemValue[_movedItem] -= 1;
-                    _sendingTo.Inventory.ItemValue[_movedItem] += 1;
+                    // What goes into an extension goes on to the structure it belongs to.
+                    ((_sendingTo.structure as Extension)?.Center?.Tile ?? _sendingTo).Inventory.ItemValue[_movedItem] += 1;
                     //if the first tile has a resource, it removes it from tile inventory
                     //and adds it to the last tile in the "row"'s inventory
                 }

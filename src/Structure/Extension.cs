@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Residuum.Structure
@@ -18,8 +20,14 @@ namespace Residuum.Structure
         {
         }
 
+        /// <summary>
+        /// Center is the structure whose buffer reaches this tile. Tile.Start runs this again once a
+        /// restored node holds all its tiles, so a tile restored before its centre finds it too.
+        /// </summary>
         public override void Start()
         {
+            Center = Tile.node?.tiles.SelectMany(row => row).FirstOrDefault(tile => tile != Tile &&
+                tile.structure.BufferSize >= Math.Max(Math.Abs(tile.position.x - Tile.position.x), Math.Abs(tile.position.y - Tile.position.y)))?.structure;
         }
 
         public override bool IsResource => false;

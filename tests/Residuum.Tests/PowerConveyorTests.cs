@@ -194,13 +194,14 @@ namespace Residuum.Tests
 
             session.Run("tap tile 4 4", "wait 2", "wait 12");
             Assert.Equal(6, Session.At(1, 4).Inventory.ItemValue[Item.Iron]);
+            PuppetMaster.PoolTile.Inventory.ItemValue[Item.Iron] = 0;
             session.Run("tap zoom 2 6", "drag Electricity", "release", "tap zoom 2 4", "drag Power", "release");
             Assert.True(belt.IsPowered);
             session.Run("wait 1");
             Assert.InRange(Session.At(1, 4).Inventory.ItemValue[Item.Iron], 2, 3);
             session.Run("wait 2");
             Assert.Equal(0, Session.At(1, 4).Inventory.ItemValue[Item.Iron] + Session.At(2, 4).Inventory.ItemValue[Item.Iron]);
-            Assert.Equal(6, Session.At(3, 4).Inventory.ItemValue[Item.Iron]);
+            Assert.Equal(6, PuppetMaster.PoolTile.Inventory.ItemValue[Item.Iron]);
             Assert.False(mine.IsPowered);
         }
 
@@ -240,13 +241,16 @@ namespace Residuum.Tests
             var belts = Enumerable.Range(0, 3).Select(i => Built<Conveyor>(session, i, 4, Type.ConveyorBelt)).ToList();
             foreach (var belt in belts) belt.IsPowered = true;
             Session.At(0, 4).Inventory.ItemValue[Item.Stone] = 10;
-            int Total() => Enumerable.Range(0, 4).Sum(i => Session.At(i, 4).Inventory.ItemValue[Item.Stone]);
+            var pool = PuppetMaster.PoolTile.Inventory.ItemValue;
+            pool[Item.Stone] = 0;
+            // The last belt sends into the pool's ring, so into the pool.
+            int Total() => Enumerable.Range(0, 3).Sum(i => Session.At(i, 4).Inventory.ItemValue[Item.Stone]) + pool[Item.Stone];
             for (var step = 0; step < 12; step++)
             {
                 session.Run("wait 0.25");
                 Assert.Equal(10, Total());
             }
-            Assert.Equal(10, Session.At(3, 4).Inventory.ItemValue[Item.Stone]);
+            Assert.Equal(10, pool[Item.Stone]);
         }
 
         [Fact]
@@ -309,6 +313,26 @@ namespace Residuum.Tests
             Assert.Equal(4, Session.At(3, 6).Inventory.ItemValue[Item.Stone]);
             session.Run("tap tile 4 4", "wait 2", "tap zoom 2 6", "drag Reset", "release", "wait 2");
             Assert.Equal(4, Session.At(3, 6).Inventory.ItemValue[Item.Wood]);
+        }
+
+        [Fact]
+        public void BeltIntoThePoolsFarRingFeedsThePoolAfterLoadGame()
+        {
+            var session = Start();
+            session.Run("click Save & Exit");
+            session.Until("menu").Run("frames 5", "click Load Game");
+            session.Until("main").Run("frames 5", "press 960 540", "release", "tap tile 4 4", "wait 2", "press zoom 4 4", "drag Incubate", "release", "wait 1");
+            // The ring tile (5, 4) is restored after the pool's own tile.
+            Set<Woodcutter>(7, 4, Type.Woodcutter);
+            var belt = Built<Conveyor>(session, 6, 4, Type.ConveyorBelt);
+            belt.ConveyorRotation();
+            belt.ConveyorRotation();
+            belt.IsPowered = true;
+            Session.At(7, 4).Inventory.ItemValue[Item.Wood] = 5;
+            PuppetMaster.PoolTile.Inventory.ItemValue[Item.Wood] = 0;
+            session.Run("wait 3");
+            Assert.Equal(0, Session.At(7, 4).Inventory.ItemValue[Item.Wood] + Session.At(5, 4).Inventory.ItemValue[Item.Wood]);
+            Assert.Equal(5, PuppetMaster.PoolTile.Inventory.ItemValue[Item.Wood]);
         }
     }
 }
