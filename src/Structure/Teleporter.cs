@@ -4,8 +4,8 @@ using UnityEngine;
 namespace Residuum.Structure
 {
     /// <summary>
-    /// Drains its own tile inventory into the pool tile, one unit of every item type on each
-    /// update, once built.
+    /// Drains its own tile inventory into the pool tile, one unit of every item type it holds on
+    /// each update, once built.
     /// </summary>
     public class Teleporter : Structure
     {
@@ -23,8 +23,8 @@ namespace Residuum.Structure
             
             foreach (KeyValuePair<Inventory.Type, int> i in Tile.Inventory.ItemValue)
             {
-                // This moves 1 of each type every frame even when the tile holds none, so tile
-                // counts can go below zero.
+                // Moves 1 of each type the tile holds every frame.
+                if (i.Value <= 0) continue;
                 PuppetMaster.PoolTile.Inventory.ItemValue[i.Key] += 1;
                 Tile.Inventory.ItemValue[i.Key] -= 1;
             }

@@ -334,5 +334,16 @@ namespace Residuum.Tests
             Assert.Equal(0, Session.At(7, 4).Inventory.ItemValue[Item.Wood] + Session.At(5, 4).Inventory.ItemValue[Item.Wood]);
             Assert.Equal(5, PuppetMaster.PoolTile.Inventory.ItemValue[Item.Wood]);
         }
+
+        [Fact]
+        public void TeleporterWithAnEmptyTileLeavesThePoolAlone()
+        {
+            var session = Start();
+            Built<Teleporter>(session, 2, 4, Type.Teleporter);
+            var pool = new Dictionary<Item, int>(PuppetMaster.PoolTile.Inventory.ItemValue);
+            session.Run("frames 30");
+            Assert.Equal(pool, PuppetMaster.PoolTile.Inventory.ItemValue);
+            Assert.All(Session.At(2, 4).Inventory.ItemValue.Values, value => Assert.Equal(0, value));
+        }
     }
 }
