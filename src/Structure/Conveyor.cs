@@ -143,6 +143,7 @@ namespace Residuum.Structure
                                 (int) Tile.position.y]; //finds the tile on the right
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
                                        _sendingTo.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Teleporter || _sendingTo.structure is Brewery ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                         //checks if the right tile can take items
                     }
@@ -189,6 +190,7 @@ namespace Residuum.Structure
                                 (int) Tile.position.y - 1];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
                                        _sendingTo.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Teleporter || _sendingTo.structure is Brewery ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -222,6 +224,7 @@ namespace Residuum.Structure
                             Tile.node.tiles[(int) (Tile.position.x - 1)][(int) Tile.position.y];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
                                        _sendingTo.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Teleporter || _sendingTo.structure is Brewery ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -256,6 +259,7 @@ namespace Residuum.Structure
                                 (int) Tile.position.y + 1];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
                                        _sendingTo.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Teleporter || _sendingTo.structure is Brewery ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -291,6 +295,7 @@ namespace Residuum.Structure
                                 (int) Tile.position.y];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
                                        _sendingTo.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Teleporter || _sendingTo.structure is Brewery ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -331,6 +336,7 @@ namespace Residuum.Structure
                                 (int) Tile.position.y - 1];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
                                        _sendingTo.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Teleporter || _sendingTo.structure is Brewery ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -365,6 +371,7 @@ namespace Residuum.Structure
                                 (int) Tile.position.y];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
                                        _sendingTo.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Teleporter || _sendingTo.structure is Brewery ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -399,6 +406,7 @@ namespace Residuum.Structure
                                 (int) Tile.position.y + 1];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
                                        _sendingTo.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Teleporter || _sendingTo.structure is Brewery ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -434,6 +442,7 @@ namespace Residuum.Structure
                                 (int) Tile.position.y];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
                                        _sendingTo.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Teleporter || _sendingTo.structure is Brewery ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -471,6 +480,7 @@ namespace Residuum.Structure
                                 (int) Tile.position.y + 1];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
                                        _sendingTo.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Teleporter || _sendingTo.structure is Brewery ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -505,6 +515,7 @@ namespace Residuum.Structure
                                 (int) Tile.position.y];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
                                        _sendingTo.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Teleporter || _sendingTo.structure is Brewery ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -539,6 +550,7 @@ namespace Residuum.Structure
                                 (int) Tile.position.y - 1];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
                                        _sendingTo.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Teleporter || _sendingTo.structure is Brewery ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else

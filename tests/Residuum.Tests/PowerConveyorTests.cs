@@ -345,5 +345,23 @@ namespace Residuum.Tests
             Assert.Equal(pool, PuppetMaster.PoolTile.Inventory.ItemValue);
             Assert.All(Session.At(2, 4).Inventory.ItemValue.Values, value => Assert.Equal(0, value));
         }
+
+        [Fact]
+        public void BeltsFromCollectorsFeedATeleporterAndABrewery()
+        {
+            var session = Start();
+            Set<Mine>(1, 6, Type.Mine1);
+            Set<AdvancedMine>(1, 2, Type.Mine2);
+            Built<Teleporter>(session, 3, 6, Type.Teleporter);
+            Built<Brewery>(session, 3, 2, Type.Brewery);
+            foreach (var j in new[] { 6, 2 }) Built<Conveyor>(session, 2, j, Type.ConveyorBelt).IsPowered = true;
+            Session.At(1, 6).Inventory.ItemValue[Item.Iron] = 5;
+            Session.At(1, 2).Inventory.ItemValue[Item.ResiduumMaterial] = 3;
+            PuppetMaster.PoolTile.Inventory.ItemValue[Item.Iron] = 0;
+            session.Run("wait 3");
+            Assert.Equal(5, PuppetMaster.PoolTile.Inventory.ItemValue[Item.Iron]);
+            var text = Session.At(3, 2).structure.InstantiatedPrefab.transform.Find("Canvas").GetChild(1).GetChild(0).GetComponent<TMPro.TextMeshProUGUI>();
+            Assert.Equal("0\n2", text.text);
+        }
     }
 }
