@@ -116,7 +116,7 @@ namespace Residuum.Structure
         /// tiles.Count, which assumes a square grid. If a side has no neighbour, it points at this
         /// tile and the flag is cleared, so the tile reference is never null.
         /// </summary>
-        private void CheckLocations()
+        public void CheckLocations()
         {
             switch (RotationState)
             {
@@ -146,6 +146,7 @@ namespace Residuum.Structure
                                 (int) Tile.position.y]; //finds the tile on the right
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
                                        _sendingTo.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Teleporter || _sendingTo.structure is Brewery ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                         //checks if the right tile can take items
                     }
@@ -192,6 +193,7 @@ namespace Residuum.Structure
                                 (int) Tile.position.y - 1];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
                                        _sendingTo.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Teleporter || _sendingTo.structure is Brewery ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -225,6 +227,7 @@ namespace Residuum.Structure
                             Tile.node.tiles[(int) (Tile.position.x - 1)][(int) Tile.position.y];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
                                        _sendingTo.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Teleporter || _sendingTo.structure is Brewery ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -259,6 +262,7 @@ namespace Residuum.Structure
                                 (int) Tile.position.y + 1];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
                                        _sendingTo.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Teleporter || _sendingTo.structure is Brewery ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -294,6 +298,7 @@ namespace Residuum.Structure
                                 (int) Tile.position.y];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
                                        _sendingTo.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Teleporter || _sendingTo.structure is Brewery ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -334,6 +339,7 @@ namespace Residuum.Structure
                                 (int) Tile.position.y - 1];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
                                        _sendingTo.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Teleporter || _sendingTo.structure is Brewery ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -368,6 +374,7 @@ namespace Residuum.Structure
                                 (int) Tile.position.y];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
                                        _sendingTo.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Teleporter || _sendingTo.structure is Brewery ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -402,6 +409,7 @@ namespace Residuum.Structure
                                 (int) Tile.position.y + 1];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
                                        _sendingTo.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Teleporter || _sendingTo.structure is Brewery ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -437,6 +445,7 @@ namespace Residuum.Structure
                                 (int) Tile.position.y];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
                                        _sendingTo.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Teleporter || _sendingTo.structure is Brewery ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -474,6 +483,7 @@ namespace Residuum.Structure
                                 (int) Tile.position.y + 1];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
                                        _sendingTo.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Teleporter || _sendingTo.structure is Brewery ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -508,6 +518,7 @@ namespace Residuum.Structure
                                 (int) Tile.position.y];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
                                        _sendingTo.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Teleporter || _sendingTo.structure is Brewery ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -542,6 +553,7 @@ namespace Residuum.Structure
                                 (int) Tile.position.y - 1];
                         _sendConnect = _sendingTo.structure is Conveyor || _sendingTo.structure is Collector.Collector ||
                                        _sendingTo.structure is Smelter.Smelter ||
+                                       _sendingTo.structure is Teleporter || _sendingTo.structure is Brewery ||
                                        _sendingTo.structure is Extension || _sendingTo.structure is Pool;
                     }
                     else
@@ -635,7 +647,8 @@ namespace Residuum.Structure
                 if (Tile.Inventory.ItemValue[_movedItem] > 0)
                 {
                     Tile.Inventory.ItemValue[_movedItem] -= 1;
-                    _sendingTo.Inventory.ItemValue[_movedItem] += 1;
+                    // What goes into an extension goes on to the structure it belongs to.
+                    ((_sendingTo.structure as Extension)?.Center?.Tile ?? _sendingTo).Inventory.ItemValue[_movedItem] += 1;
                     //if the first tile has a resource, it removes it from tile inventory
                     //and adds it to the last tile in the "row"'s inventory
                 }

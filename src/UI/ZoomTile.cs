@@ -320,6 +320,7 @@ namespace Residuum.UI
                                     ((Structure.Conveyor) tile.structure).TrueSprite = Residuum.ConveyorBeltSprite;
                                     Debug.Log(((Structure.Conveyor)tile.structure).RotationState);
                                 }
+                                ((Structure.Conveyor)tile.structure).CheckLocations();
                                 overlay.BeginClose();
                             });
 
@@ -328,6 +329,7 @@ namespace Residuum.UI
                                 ((Structure.Conveyor)tile.structure).RotationState = 0;
                                 ((Structure.Conveyor) tile.structure).TrueSprite = Residuum.ConveyorBeltSprite;
                                 Debug.Log(((Structure.Conveyor)tile.structure).RotationState);
+                                ((Structure.Conveyor)tile.structure).CheckLocations();
                                 overlay.BeginClose();
                             });
                         }
@@ -422,9 +424,11 @@ namespace Residuum.UI
                                     gameTile.GetComponent<Image>().color = Color.white;
                                 }
 
-                                // Only the flag is cleared; the tile stays in the generator's
-                                // CurrentPowered list.
+                                // Clears the flag and removes the tile from the list of the
+                                // generator chosen in the electricity view.
                                 tile.structure.IsPowered = false;
+                                var generator = (GeneratorBase)(overlay.previousTile.structure);
+                                generator.CurrentPowered.Remove(tile);
                                 _electricityOverlay = false;
                             });
                         }
@@ -476,7 +480,7 @@ namespace Residuum.UI
 
                                 tile.structure.UsingWater = false;
                                 var generator = (Structure.Pump)(overlay.previousTile.structure);
-                                // Unlike Disconnect for power, this also removes the tile from the
+                                // Like Disconnect for power, this also removes the tile from the
                                 // pump's list.
                                 generator.UsingWaterList.Remove(tile);
                                 _pipeOverlay = false;

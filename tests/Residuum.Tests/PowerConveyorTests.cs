@@ -191,13 +191,14 @@ namespace Residuum.Tests
 
             session.Run("tap tile 4 4", "wait 2", "wait 12");
             Assert.Equal(6, Session.At(1, 4).Inventory.ItemValue[Item.Iron]);
+            PuppetMaster.PoolTile.Inventory.ItemValue[Item.Iron] = 0;
             session.Run("tap zoom 2 6", "drag Electricity", "release", "tap zoom 2 4", "drag Power", "release");
             Assert.True(belt.IsPowered);
             session.Run("wait 1");
             Assert.InRange(Session.At(1, 4).Inventory.ItemValue[Item.Iron], 2, 3);
             session.Run("wait 2");
             Assert.Equal(0, Session.At(1, 4).Inventory.ItemValue[Item.Iron] + Session.At(2, 4).Inventory.ItemValue[Item.Iron]);
-            Assert.Equal(6, Session.At(3, 4).Inventory.ItemValue[Item.Iron]);
+            Assert.Equal(6, PuppetMaster.PoolTile.Inventory.ItemValue[Item.Iron]);
             Assert.False(mine.IsPowered);
         }
 
@@ -237,13 +238,16 @@ namespace Residuum.Tests
             var belts = Enumerable.Range(0, 3).Select(i => Built<Conveyor>(session, i, 4, Type.ConveyorBelt)).ToList();
             foreach (var belt in belts) belt.IsPowered = true;
             Session.At(0, 4).Inventory.ItemValue[Item.Stone] = 10;
-            int Total() => Enumerable.Range(0, 4).Sum(i => Session.At(i, 4).Inventory.ItemValue[Item.Stone]);
+            var pool = PuppetMaster.PoolTile.Inventory.ItemValue;
+            pool[Item.Stone] = 0;
+            // The last belt sends into the pool's ring, so into the pool.
+            int Total() => Enumerable.Range(0, 3).Sum(i => Session.At(i, 4).Inventory.ItemValue[Item.Stone]) + pool[Item.Stone];
             for (var step = 0; step < 12; step++)
             {
                 session.Run("wait 0.25");
                 Assert.Equal(10, Total());
             }
-            Assert.Equal(10, Session.At(3, 4).Inventory.ItemValue[Item.Stone]);
+            Assert.Equal(10, pool[Item.Stone]);
         }
 
         [Fact]
@@ -273,6 +277,88 @@ namespace Residuum.Tests
             session.Run("wait 10");
             Assert.Equal("1\n4", text.text);
             Assert.Equal(1, Session.At(2, 4).Inventory.ItemValue[Item.ResiduumMaterial]);
+        }
+
+        [Fact]
+        public void DisconnectTakesTheTileOffTheGeneratorSoRunningDryCutsIt()
+        {
+            var session = Start();
+            Session.At(2, 4).Inventory.ItemValue[Item.Dust] = 2;
+            var generator = Built<GeneratorBase>(session, 2, 4, Type.Generator);
+            var belt = Built<Conveyor>(session, 2, 6, Type.ConveyorBelt);
+            string[] Pick(string option) => new[] { "tap zoom 2 4", "drag Electricity", "release", "tap zoom 2 6", "drag " + option, "release" };
+            for (var i = 0; i < 5; i++) session.Run(Pick("Power").Concat(Pick("Disconnect")).ToArray());
+            session.Run(Pick("Power"));
+            Assert.Equal(new[] { Session.At(2, 6) }, generator.CurrentPowered);
+            session.Run("wait 21");
+            Assert.Equal(0, Session.At(2, 4).Inventory.ItemValue[Item.Dust]);
+            Assert.False(belt.IsPowered);
+        }
+
+        [Fact]
+        public void ElbowAndResetTakeFromAndSendToTheBeltsNewSides()
+        {
+            var session = Start();
+            foreach (var (i, j) in new[] { (1, 6), (2, 5), (3, 6) }) Set<Structure.Smelter.Smelter>(i, j, Type.Smelter1);
+            var belt = Built<Conveyor>(session, 2, 6, Type.ConveyorBelt);
+            belt.IsPowered = true;
+            Session.At(1, 6).Inventory.ItemValue[Item.Wood] = 4;
+            Session.At(2, 5).Inventory.ItemValue[Item.Stone] = 4;
+            // State 4 takes from y-1 and sends to x+1; state 0 takes from x-1.
+            session.Run("tap zoom 2 6", "drag Elbow", "release", "wait 2");
+            Assert.Equal(4, Session.At(1, 6).Inventory.ItemValue[Item.Wood]);
+            Assert.Equal(4, Session.At(3, 6).Inventory.ItemValue[Item.Stone]);
+            session.Run("tap tile 4 4", "wait 2", "tap zoom 2 6", "drag Reset", "release", "wait 2");
+            Assert.Equal(4, Session.At(3, 6).Inventory.ItemValue[Item.Wood]);
+        }
+
+        [Fact]
+        public void BeltIntoThePoolsFarRingFeedsThePoolAfterLoadGame()
+        {
+            var session = Start();
+            session.Run("click Save & Exit");
+            session.Until("menu").Run("frames 5", "click Load Game");
+            session.Until("main").Run("frames 5", "press 960 540", "release", "tap tile 4 4", "wait 2", "press zoom 4 4", "drag Incubate", "release", "wait 1");
+            // The ring tile (5, 4) is restored after the pool's own tile.
+            Set<Woodcutter>(7, 4, Type.Woodcutter);
+            var belt = Built<Conveyor>(session, 6, 4, Type.ConveyorBelt);
+            belt.ConveyorRotation();
+            belt.ConveyorRotation();
+            belt.IsPowered = true;
+            Session.At(7, 4).Inventory.ItemValue[Item.Wood] = 5;
+            PuppetMaster.PoolTile.Inventory.ItemValue[Item.Wood] = 0;
+            session.Run("wait 3");
+            Assert.Equal(0, Session.At(7, 4).Inventory.ItemValue[Item.Wood] + Session.At(5, 4).Inventory.ItemValue[Item.Wood]);
+            Assert.Equal(5, PuppetMaster.PoolTile.Inventory.ItemValue[Item.Wood]);
+        }
+
+        [Fact]
+        public void TeleporterWithAnEmptyTileLeavesThePoolAlone()
+        {
+            var session = Start();
+            Built<Teleporter>(session, 2, 4, Type.Teleporter);
+            var pool = new Dictionary<Item, int>(PuppetMaster.PoolTile.Inventory.ItemValue);
+            session.Run("frames 30");
+            Assert.Equal(pool, PuppetMaster.PoolTile.Inventory.ItemValue);
+            Assert.All(Session.At(2, 4).Inventory.ItemValue.Values, value => Assert.Equal(0, value));
+        }
+
+        [Fact]
+        public void BeltsFromCollectorsFeedATeleporterAndABrewery()
+        {
+            var session = Start();
+            Set<Mine>(1, 6, Type.Mine1);
+            Set<AdvancedMine>(1, 2, Type.Mine2);
+            Built<Teleporter>(session, 3, 6, Type.Teleporter);
+            Built<Brewery>(session, 3, 2, Type.Brewery);
+            foreach (var j in new[] { 6, 2 }) Built<Conveyor>(session, 2, j, Type.ConveyorBelt).IsPowered = true;
+            Session.At(1, 6).Inventory.ItemValue[Item.Iron] = 5;
+            Session.At(1, 2).Inventory.ItemValue[Item.ResiduumMaterial] = 3;
+            PuppetMaster.PoolTile.Inventory.ItemValue[Item.Iron] = 0;
+            session.Run("wait 3");
+            Assert.Equal(5, PuppetMaster.PoolTile.Inventory.ItemValue[Item.Iron]);
+            var text = Session.At(3, 2).structure.InstantiatedPrefab.transform.Find("Canvas").GetChild(1).GetChild(0).GetComponent<TMPro.TextMeshProUGUI>();
+            Assert.Equal("0\n2", text.text);
         }
     }
 }
