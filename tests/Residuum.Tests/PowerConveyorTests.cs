@@ -210,7 +210,7 @@ namespace Residuum.Tests
             var belt = Built<Conveyor>(session, 2, 6, Type.ConveyorBelt);
             belt.IsPowered = true;
             Session.At(2, 6).Inventory.ItemValue[Item.Wood] = 4;
-            // State 0 takes from x-1 and sends to x+1: neither is a belt, collector, smelter, extension or pool.
+            // State 0 takes from x-1 and sends to x+1: neither is a belt, collector, smelter, teleporter, brewery, extension or pool.
             session.Run("wait 1");
             Assert.Equal(4, Session.At(2, 6).Inventory.ItemValue[Item.Wood]);
 
