@@ -129,17 +129,8 @@ namespace Residuum.Tests
             Assert.Equal(0f, Session.Interaction.nodes[1].transform.position.y, 3);
             Assert.True(Session.Overlay.open);
             Assert.Same(Session.Interaction.nodes[1], Session.Overlay.tiles[0][0].tile.node);
-        }
 
-        [Fact]
-        public void ASecondNodeKeepsTheFirstNodesStructuresListed()
-        {
-            var session = Started();
-            var tile = EmptyTile();
-            Place(session, tile, T.Monolith);
-            Finish(session, tile);
-            session.Run("tap tile 4 4", "wait 2", $"press zoom {tile.position.x} {tile.position.y}", "drag New Node", "release", "wait 2", "press 300 400", "release");
-            Assert.Equal(2, Session.Interaction.nodes.Count);
+            // The first node's structures stay listed beside the new node's.
             var structures = session.Run("key H");
             Assert.Contains("Tile: (4.00, 4.00) | Residuum.Structure.Pool | Constructed: True", structures);
             Assert.Contains("Tile: (4.00, 1.00) | Residuum.Structure.House.DirtHut | Constructed: True", structures);
