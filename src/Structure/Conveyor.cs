@@ -60,8 +60,6 @@ namespace Residuum.Structure
 
             set
             {
-                if (_health > value && value % 1f == 0)
-                    HealthImages[(int) value / 10].SetActive(false);
                 _health = value;
                 if (_health <= 0)
                     Tile.StructureType = Type.Nothing;

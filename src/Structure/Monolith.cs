@@ -42,7 +42,7 @@ namespace Residuum.Structure
         
         public override void Start()
         {
-            // Written straight to the field so the setter does not touch HealthImages or the tile
+            // Written straight to the field so the setter does not touch the tile
             // during startup.
             _health = 50f;
         }
@@ -57,13 +57,6 @@ namespace Residuum.Structure
             get => _health;
             set
             {
-                if (_health > value && value % 1f == 0f)
-                {
-                    // With a starting health of 50, a drop to 40 hides index 4 and a drop to 0
-                    // hides index 0.
-                    HealthImages[(int) value / 10].SetActive(false);
-                }
-
                 _health = value;
                 if (_health <= 0f)
                 {

@@ -61,13 +61,6 @@ namespace Residuum.Structure
             get => _health;
             set
             {
-                // A marker is hidden only when health falls to a whole number; at 40 this hides
-                // marker 4, the fifth.
-                if (_health > value && value % 1 == 0)
-                {
-                    HealthImages[(int)value/10].SetActive(false);
-                }
-                
                 _health = value;
                 
                 if (_health <= 0)

@@ -343,6 +343,18 @@ namespace Residuum.Tests
             Assert.True(markers.transform.GetChild(1).gameObject.activeSelf);
             tile.structure.Health = 0;
             Assert.Equal(T.Nothing, tile.StructureType);
+
+            // A belt, a Monolith and a Teleporter have no markers: a strike only lowers their health.
+            foreach (var type in new[] { T.ConveyorBelt, T.Monolith, T.Teleporter })
+            {
+                tile = EmptyTile();
+                Place(session, tile, type);
+                Finish(session, tile);
+                tile.structure.Health -= 10;
+                Assert.Equal(type, tile.StructureType);
+                tile.structure.Health = 0;
+                Assert.Equal(T.Nothing, tile.StructureType);
+            }
         }
 
         [Fact]

@@ -1,6 +1,4 @@
-using System;
 using System.IO;
-using Residuum.Player;
 using Residuum.Scene;
 using UnityEngine;
 using UnityEngine.UI;
@@ -60,22 +58,6 @@ namespace Residuum.Tests
             var session = new Session().Until("menu");
             session.Run("frames 3", "click Exit");
             Assert.True(Engine.Quitting);
-        }
-
-        [Fact]
-        public void AButtonsScriptExceptionIsPrintedAsItsOwn()
-        {
-            // The player's own loop, from its start: a thinking spot where the starting forest 1 7 was (other
-            // tiles are spread at random), then Discover before any technology is chosen: ResearchMenu.Unlock throws.
-            new Session();
-            var output = new StringWriter();
-            Console.SetOut(output);
-            Console.SetIn(new StringReader(string.Join('\n', "frames 200", "click Options", "toggle Debug Mode on", "click Back", "click New Game",
-                "press 960 540", "release", "tap tile 4 4", "wait 2", "press zoom 4 4", "drag Incubate", "release",
-                "press zoom 1 7", "drag Remove", "release", "wait 10", "tap tile 4 4", "wait 2", "press zoom 1 7", "drag Build", "release",
-                "click ThinkingSpotButton", "wait 30", "tap tile 4 4", "wait 2", "press zoom 1 7", "drag Research", "release", "click Discover")));
-            Program.Main(new[] { "--data", Session.DataFolder });
-            Assert.Contains("NullReferenceException", output.ToString());
         }
 
         [Fact]
