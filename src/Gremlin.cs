@@ -25,10 +25,10 @@ namespace Residuum
 			{
 				// A health image is hidden only when health drops to a whole number; that number
 				// is used as the index, so 5 images cover health 4 down to 0 (health 4 hides image
-				// 4).
+				// 4), and a drop below 0 hides image 0.
 				if (_health > value && value % 1 == 0)
 				{
-					healthImages[(int) value].SetActive(false);
+					healthImages[System.Math.Max((int) value, 0)].SetActive(false);
 				}
 				_health = value;
 

@@ -276,6 +276,9 @@ namespace Residuum.Tests
             PuppetMaster.TargetBuilding(1, PuppetMaster.PoolTile);
             Assert.Single(PuppetMaster.Gremlins);
             Assert.Same(other.gameObject, PuppetMaster.Gremlins[0]);
+            // A hit that takes it below zero destroys it too.
+            other.Health = -1;
+            Assert.Empty(PuppetMaster.Gremlins);
         }
 
         [Fact]
