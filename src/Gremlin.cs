@@ -101,7 +101,8 @@ namespace Residuum
 		private void Move()
 		{
 			// Within 0.0375 of a waypoint the speed for the next leg is set: halved on resource
-			// tiles and quartered on water, only when at full speed, so it never compounds.
+			// tiles and quartered on water, only when at full speed, so it never compounds; it
+			// goes back to full speed only near a waypoint that is not a resource.
 			if (Mathf.Abs(Vector3.Distance(transform.position,
 				_pathPositions[_pathIndex])) < 0.0375f)
 			{
@@ -113,7 +114,7 @@ namespace Residuum
 						speed = (speed * 0.5f);
 					}
 				}
-				else
+				else if (_path[_pathIndex].Tile.structure is not Resource)
 				{
 					speed = _maxSpeed;
 				}

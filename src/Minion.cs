@@ -391,7 +391,8 @@ namespace Residuum
         private void Move()
         {
             // Speed is chosen as the minion nears each waypoint: halved on resource tiles and
-            // quartered on water; the equality check stops it halving again on every frame.
+            // quartered on water; the equality check stops it halving again on every frame, and
+            // full speed comes back only near a waypoint that is not a resource.
             if (Mathf.Abs(Vector3.Distance(transform.position, _pathPositions[_pathIndex])) < 0.0375f &&
                 _path[_pathIndex].Tile != null)
             {
@@ -400,7 +401,7 @@ namespace Residuum
                     speed *= .5f;
                     if (_path[_pathIndex].Tile.StructureType == Structure.Structure.Type.Water) speed *= .5f;
                 }
-                else
+                else if (_path[_pathIndex].Tile.structure is not Resource)
                 {
                     speed = _maxSpeed;
                 }

@@ -282,6 +282,31 @@ namespace Residuum.Tests
         }
 
         [Fact]
+        public void GremlinsAndMinionsCrossAResourceTileAtHalfSpeed()
+        {
+            var session = Started();
+            var tiles = FirstNode.tiles;
+            foreach (var (i, j) in new[] { (8, 8), (8, 6), (7, 8), (7, 7), (7, 6) }) tiles[i][j].StructureType = T.Nothing;
+            tiles[8][7].StructureType = T.Forest;
+            var gremlin = Gremlin(tiles[8][8], Vector3.zero);
+            var minion = PuppetMaster.Minions[0].GetComponent<Minion>();
+            minion.transform.position = tiles[8][8].transform.position;
+            minion.currentTile = tiles[8][8];
+            session.Run("frames 1");
+            gremlin.MoveTo(tiles[8][6]);
+            minion.MoveTo(tiles[8][6]);
+            var speeds = new System.Collections.Generic.List<float>();
+            for (var i = 0; i < 120; i++)
+            {
+                session.Run("frames 1");
+                foreach (var (walker, speed) in new[] { (gremlin.transform, gremlin.speed), (minion.transform, minion.speed) })
+                    if (Vector3.Distance(walker.position, tiles[8][7].transform.position) < 0.03f) speeds.Add(speed);
+            }
+            Assert.NotEmpty(speeds);
+            Assert.All(speeds, s => Assert.Equal(0.125f, s));
+        }
+
+        [Fact]
         public void GremlinSentASecondTimeWalksTheNewPath()
         {
             var session = Started(minion: false);
