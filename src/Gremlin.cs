@@ -166,7 +166,7 @@ namespace Residuum
 			if (_path.Count == 1) return;
 			if (_pathPositions[_path.Count - 2].x - _pathPositions[_path.Count - 1].x == 0)
 			{
-				if (_pathPositions[_path.Count - 2].y - _pathPositions[_path.Count - 1].y > _pathPositions[_path.Count - 1].y)
+				if (_pathPositions[_path.Count - 2].z - _pathPositions[_path.Count - 1].z > 0)
 				{
 					tmp[2] += 0.0375f;
 				}
@@ -179,7 +179,7 @@ namespace Residuum
 			}
 			else
 			{
-				if (_pathPositions[_path.Count - 2].x - _pathPositions[_path.Count - 1].x > _pathPositions[_path.Count - 1].x)
+				if (_pathPositions[_path.Count - 2].x - _pathPositions[_path.Count - 1].x > 0)
 				{
 					tmp[0] -= 0.0375f;
 				}
