@@ -55,15 +55,15 @@ namespace Residuum
         }
 
         /// <summary>
-        /// Waits 300 to 1200 real-time seconds, may attack a random built tile, then schedules
-        /// itself again, so the cycle continues while Main runs.
+        /// Waits 300 to 1200 real-time seconds, may attack a random tile with a structure, then
+        /// schedules itself again, so the cycle continues while Main runs.
         /// </summary>
         public static IEnumerator RandomEvent()
         {
             yield return new WaitForSecondsRealtime(Random.Range(300, 1200));
-            if (CanGremlinsSpawn) {
-                // Needs at least one tile with a structure; with none, Random.Range(0, 0) returns
-                // 0 and indexing the empty array throws.
+            // With no tile holding a structure yet (a loaded game whose node is not placed) no
+            // wave comes this time, and the next event is still scheduled.
+            if (CanGremlinsSpawn && Factory.TilesWithStructures.Count > 0) {
                 StartSpawnAndTarget(Random.Range(1, 11), Factory.TilesWithStructures.ToArray()[Random.Range(0, Factory.TilesWithStructures.Count)].Key);
             }
             Main.StartCoroutine(RandomEvent());

@@ -307,6 +307,16 @@ namespace Residuum.Tests
         }
 
         [Fact]
+        public void RandomEventBeforeTheNodeIsPlacedSendsNoWave()
+        {
+            Session.Placed(debug: true).Run("click Save & Exit");
+            var session = new Session().Until("menu");
+            session.Run("frames 5", "click Options", "toggle Debug Mode on", "click Back", "click Load Game");
+            var output = session.Until("main").Run("frames 2", "click Allow Gremlins", "wait 1200");
+            Assert.DoesNotContain("Exception", output);
+        }
+
+        [Fact]
         public void GremlinSentASecondTimeWalksTheNewPath()
         {
             var session = Started(minion: false);
