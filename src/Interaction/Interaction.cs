@@ -36,10 +36,9 @@ public class Interaction : MonoBehaviour
     public static Environment Environment;
 
     /// <summary>
-    /// Unity never calls a method with this name, so Instance is only set if something else calls
-    /// it.
+    /// Keeps the first Interaction as Instance; a later one removes itself.
     /// </summary>
-    private void Awaken()
+    private void Awake()
     {
         if (Instance == null)
         {

@@ -20,6 +20,7 @@ namespace Residuum.Tests
         {
             var session = Session.NewGame();
             var texts = session.Run("frames 1", "texts");
+            Assert.Same(Session.Interaction, global::Residuum.Interaction.Interaction.Instance);
             Assert.Contains("Nodes To Place: Nodes to Place: 1", texts);
             Assert.Contains("Environment Type: Simulated", texts);
             Assert.Contains("Hardware Type: Desktop", texts);
