@@ -148,8 +148,8 @@ namespace Residuum {
         }
         
         /// <summary>
-        /// Returns nodes from end back to start. There is no exit when the open set empties, so an
-        /// unreachable end makes GetMin fail on an empty dictionary.
+        /// Returns nodes from end back to start, or an empty list when the end cannot be reached
+        /// from the start.
         /// </summary>
         public static List<Graph.Node> Path(Graph.Node start, Graph.Node end) {
             // Clears the start's parent so that path rebuilding stops at start.
@@ -181,7 +181,7 @@ namespace Residuum {
                 }
             }
 
-            while (GetMin() != end) {
+            while (open.Count > 0 && GetMin() != end) {
                 var curr = GetMin();
 
 
@@ -214,6 +214,7 @@ namespace Residuum {
 
             reversePath = new List<Graph.Node>();
 
+            if (open.Count == 0) return reversePath;
             RecursiveBuild(end);
 
             return reversePath;

@@ -35,6 +35,8 @@ namespace Residuum.Tests
 
             var open = Grid(new Graph(), Structure.Structure.Type.Nothing);
             Assert.Equal(new[] { open[2, 1], open[1, 1], open[0, 1] }, Path(open[0, 1], open[2, 1]));
+            // No edge links two separate grids: no path.
+            Assert.Empty(Path(open[0, 1], blocked[0, 0]));
         }
     }
 }
