@@ -120,7 +120,7 @@ namespace Residuum
 			// destroyed, so the caller always gets a save to load from.
 			if (File.Exists(SavePath))
 			{
-				var stream = new FileStream(SavePath, FileMode.Open);
+				using var stream = new FileStream(SavePath, FileMode.Open);
 				var formatter = new BinaryFormatter();
 				formatter.Binder = new SaveGameBinder();
 
