@@ -293,12 +293,11 @@ namespace Residuum.Structure
                     Tile.Inventory.ItemValue[pair.Key] = 0;
                 }
             }
-            else
-            {
-                // The fade is run on the minion's coroutine runner because this class is not a
-                // MonoBehaviour.
-                minionTrans.GetComponent<Minion>().StartCoroutine(FadeToAlpha(1, renderers));
-            }
+
+            // Every finished building fades in fully, also one whose cost reached its tile with no
+            // minion's delivery to fade it (a belt's). The fade is run on the minion's coroutine
+            // runner because this class is not a MonoBehaviour.
+            minionTrans.GetComponent<Minion>().StartCoroutine(FadeToAlpha(1, renderers));
 
             if (Tile.structure is global::Residuum.Structure.Tower.Tower or Research.ThinkingSpot
             )

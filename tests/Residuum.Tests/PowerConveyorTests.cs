@@ -38,7 +38,7 @@ namespace Residuum.Tests
             Session.PutCost(tile);
             var minion = PuppetMaster.Minions[0].GetComponent<Minion>();
             minion.transform.position = tile.transform.position;
-            if (start) minion.StartCoroutine(tile.structure.Build(new List<Renderer>()));
+            if (start) minion.StartCoroutine(tile.structure.Build(new List<Renderer> { tile.structure.InstantiatedPrefab.GetComponentInChildren<Renderer>() }));
             Session.RunUntil(session, () => tile.structure.IsConstructed, "frames 1", 10);
         }
 
@@ -359,6 +359,12 @@ namespace Residuum.Tests
             Assert.Equal(5, PuppetMaster.PoolTile.Inventory.ItemValue[Item.Iron]);
             var text = Session.At(3, 2).structure.InstantiatedPrefab.transform.Find("Canvas").GetChild(1).GetChild(0).GetComponent<TMPro.TextMeshProUGUI>();
             Assert.Equal("0\n2", text.text);
+
+            // A teleporter placed ahead of the running belt gets its Dirt from the belt, and fades in once built.
+            Set<Structure.Structure>(3, 6, Type.Nothing);
+            session.Run("tap zoom 3 6", "drag Build", "release", "click TeleporterButton");
+            Session.At(1, 6).Inventory.ItemValue[Item.Dirt] = 5;
+            Session.RunUntil(session, () => Session.At(3, 6).structure.renderers.All(r => r.material.color.a > 0.95f));
         }
     }
 }
