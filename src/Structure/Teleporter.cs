@@ -21,7 +21,8 @@ namespace Residuum.Structure
                 return;
             }
             
-            foreach (KeyValuePair<Inventory.Type, int> i in Tile.Inventory.ItemValue)
+            // A copy is walked, since the loop writes the tile's counts.
+            foreach (KeyValuePair<Inventory.Type, int> i in new Dictionary<Inventory.Type, int>(Tile.Inventory.ItemValue))
             {
                 // Moves 1 of each type the tile holds every frame.
                 if (i.Value <= 0) continue;
