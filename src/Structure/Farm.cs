@@ -48,10 +48,10 @@ namespace Residuum.Structure
             get => _health;
             set
             {
-                // Images are hidden only when health falls onto a whole number, so HealthImages
-                // needs an entry at index value / 10 for every whole value below the current
-                // health; 35 to 20 hides index 2.
-                if (_health > value && value % 1f == 0f)
+                // Images are hidden only when health falls onto a whole number of 0 or more, so
+                // HealthImages needs an entry at index value / 10 for each such value below the
+                // current health; 35 to 20 hides index 2. A drop below 0 only clears the tile.
+                if (_health > value && value % 1f == 0f && value >= 0f)
                 {
                     HealthImages[(int) value / 10].SetActive(false);
                 }

@@ -48,9 +48,9 @@ namespace Residuum.Structure
             get => _health;
             set
             {
-                // The health image is hidden only on whole-number drops; 12.5 to 9.5 hides
-                // nothing, while 12 to 9 hides index 0.
-                if (_health > value && value % 1f == 0f)
+                // The health image is hidden only on whole-number drops to 0 or more; 12.5 to 9.5
+                // hides nothing, while 12 to 9 hides index 0. A drop below 0 only clears the tile.
+                if (_health > value && value % 1f == 0f && value >= 0f)
                 {
                     HealthImages[(int) value / 10].SetActive(false);
                 }

@@ -205,7 +205,9 @@ namespace Residuum.Structure
             get => _health;
             set
             {
-                if (_health > value && value % 1f == 0f)
+                // The pool has no markers and its health stays 0, so a drop below 0 hides none and
+                // only clears the tile.
+                if (_health > value && value % 1f == 0f && value >= 0f)
                 {
                     HealthImages[(int) value / 10].SetActive(false);
                 }

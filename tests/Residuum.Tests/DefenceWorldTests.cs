@@ -355,6 +355,17 @@ namespace Residuum.Tests
                 tile.structure.Health = 0;
                 Assert.Equal(T.Nothing, tile.StructureType);
             }
+
+            // A Farm, a Fire and the pool have no markers: a drop to -10 clears the tile all the same.
+            foreach (var type in new[] { T.Farm, T.Fire })
+            {
+                tile = EmptyTile();
+                tile.StructureType = type;
+                tile.structure.Health = -10;
+                Assert.Equal(T.Nothing, tile.StructureType);
+            }
+            PuppetMaster.PoolTile.structure.Health = -10;
+            Assert.Equal(T.Nothing, PuppetMaster.PoolTile.StructureType);
         }
 
         [Fact]
