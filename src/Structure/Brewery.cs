@@ -107,9 +107,9 @@ namespace Residuum.Structure
             set
             {
                 // Health images are indexed by tens, so dropping to exactly 20 hides image 2. Only
-                // whole-number values hide an image.
+                // whole-number values hide an image; -10 or lower hides image 0.
                 if (_health > value && value % 1f == 0)
-                    HealthImages[(int) value / 10].SetActive(false);
+                    HealthImages[System.Math.Max((int) value / 10, 0)].SetActive(false);
                 _health = value;
                 if (_health <= 0)
                     Tile.StructureType = Type.Nothing;

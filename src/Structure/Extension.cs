@@ -50,8 +50,8 @@ namespace Residuum.Structure
         }
 
         /// <summary>
-        /// Health images are indexed by tens (for example, 20 hides image 2). At zero health the
-        /// tile's structure is cleared.
+        /// Health images are indexed by tens (for example, 20 hides image 2); a drop below 0 hides
+        /// none. At zero health the tile's structure is cleared.
         /// </summary>
         public override float Health
         {
@@ -59,7 +59,7 @@ namespace Residuum.Structure
 
             set
             {
-                if (_health > value && value % 1f == 0)
+                if (_health > value && value % 1f == 0 && value >= 0)
                     HealthImages[(int) value / 10].SetActive(false);
                 _health = value;
                 if (_health <= 0)

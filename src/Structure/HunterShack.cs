@@ -49,8 +49,8 @@ namespace Residuum.Structure
             set
             {
                 // Fractional health values skip this step, so a health image stays visible until a
-                // later drop lands on a whole number.
-                if (_health > value && value % 1f == 0f)
+                // later drop lands on a whole number. A drop below 0 only clears the tile.
+                if (_health > value && value % 1f == 0f && value >= 0f)
                 {
                     HealthImages[(int) value / 10].SetActive(false);
                 }

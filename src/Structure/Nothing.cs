@@ -49,7 +49,7 @@ namespace Residuum.Structure
             get => _health;
             set
             {
-                if (_health > value && value % 1f == 0f)
+                if (_health > value && value % 1f == 0f && value >= 0f)
                 {
                     HealthImages[(int) value / 10].SetActive(false);
                 }

@@ -51,7 +51,7 @@ namespace Residuum.Structure
             get => _health;
             set
             {
-                if (_health > value && value % 1f == 0f)
+                if (_health > value && value % 1f == 0f && value >= 0f)
                 {
                     // Casting truncates the float, so a drop to 19 hides index 1, the same slot as
                     // 10.

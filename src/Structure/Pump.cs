@@ -81,7 +81,7 @@ namespace Residuum.Structure
             {
                 if (_health > value && value % 1f == 0f)
                 {
-                    HealthImages[(int) value / 10].SetActive(false);
+                    HealthImages[System.Math.Max((int) value / 10, 0)].SetActive(false);
                 }
 
                 _health = value;

@@ -72,7 +72,7 @@ namespace Residuum.Structure
                 {
                     // Health starts at 100, so a drop straight to 100 never happens; a drop from
                     // 100 to 90 hides index 9.
-                    HealthImages[(int) value / 10].SetActive(false);
+                    HealthImages[System.Math.Max((int) value / 10, 0)].SetActive(false);
                 }
 
                 _health = value;

@@ -42,13 +42,13 @@ namespace Residuum.Structure.Resource {
 		public override T Self<T>() { return new SelfReturner(this).GetSelf<T>(); }
 
 		/// <summary>
-		/// Whole-number drops hide health image value / 10. At zero or below, the tile's structure
-		/// becomes Type.Nothing.
+		/// Whole-number drops to 0 or more hide health image value / 10. At zero or below, the
+		/// tile's structure becomes Type.Nothing.
 		/// </summary>
 		public override float Health {
 			get => _health;
 			set {
-				if (_health > value && value % 1 == 0) {
+				if (_health > value && value % 1 == 0 && value >= 0) {
 					HealthImages[(int) value / 10].SetActive(false);
 				}
 
