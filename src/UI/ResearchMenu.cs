@@ -80,6 +80,7 @@ namespace Residuum.UI
             animator.SetBool(IsAccepted, true);
 
             Research.UnlockedTech[selectedTech] = true;
+            unlocked = true;
             discoverButtonText.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = "Discovered";
             discoverButtonText.GetComponent<Image>().color = new Color(0f, 0.35f, 0.02f, 1f); //Green
             PuppetMaster.PoolTile.Inventory.ItemValue[Inventory.Type.ResiduumMaterial] -= residuumCost;

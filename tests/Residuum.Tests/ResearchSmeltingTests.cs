@@ -94,6 +94,11 @@ namespace Residuum.Tests
             Assert.True(walls.GetBool(IsAccepted));
             Assert.True(Research.UnlockedTech[Research.Technologies.Walls1]);
             Assert.Equal(0, pool[Inventory.Type.ResiduumMaterial]);
+
+            // Discover again on the discovered technology takes nothing.
+            pool[Inventory.Type.ResiduumMaterial] = 10;
+            session.Run("click Discover");
+            Assert.Equal(10, pool[Inventory.Type.ResiduumMaterial]);
         }
 
         [Fact]
