@@ -61,8 +61,9 @@ namespace Residuum.UI
 
         private IEnumerator Open(Node node)
         {
-            // A second open while already open does nothing, so tiles are never duplicated.
-            if (open) yield break;
+            // A second open while open, still opening or still closing (its tiles not all gone)
+            // does nothing, so tiles are never duplicated or lost.
+            if (open || this.tiles.Count > 0) yield break;
             debugText.text = "Opening";
             // Tile size in canvas units. Dividing by scaleFactor keeps the spacing the same
             // whatever the canvas scale; a 100x100 prefab at scale 2 gives a 50x50 step.

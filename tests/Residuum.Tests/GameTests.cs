@@ -87,6 +87,13 @@ namespace Residuum.Tests
             Assert.Empty(overlay.tiles);
             Assert.DoesNotContain(overlay.transform.Cast<Transform>(), t => t.GetComponent<ZoomTile>());
             Assert.Equal(Vector3.one, overlay.rectTransform.localScale);
+
+            // A tap while the tiles still slide in, or while Close still destroys them, opens nothing more.
+            session.Run("tap tile 4 4", "tap tile 4 4", "wait 2");
+            Assert.Equal(81, overlay.tiles.Sum(row => row.Count));
+            session.Run("click Close", "frames 10", "tap tile 4 4", "wait 2");
+            Assert.False(overlay.open);
+            Assert.Empty(overlay.tiles);
         }
 
         [Fact]
