@@ -18,6 +18,7 @@ namespace Residuum.Player
         private readonly bool _touch;
         private readonly TextWriter _out;
         private bool _touching;
+        private bool _dragged;
         private Vector2 _touchPosition;
 
         /// <param name="touch">Press, drag and release move touch 0 instead of the mouse.</param>
@@ -192,6 +193,7 @@ namespace Residuum.Player
             if (_touch) SetTouch(point, TouchPhase.Began);
             else Input.SetMouseButton(0, true);
             if (ui && ui.GetComponent<EventTrigger>() is { } trigger && trigger) trigger.OnPointerDown(Pointer(point));
+            _dragged = false;
             Frames(1);
             if (_touch) SetTouch(point, TouchPhase.Stationary);
         }
@@ -205,12 +207,17 @@ namespace Residuum.Player
             Input.mousePosition = point;
             if (_touch) SetTouch(point, TouchPhase.Moved);
             if (ui && ui.GetComponent<EventTrigger>() is { } trigger && trigger) trigger.OnDrag(Pointer(point));
+            _dragged = true;
             Frames(1);
             if (_touch) SetTouch(point, TouchPhase.Stationary);
         }
 
         private void Release()
         {
+            // After a drag, the UI object the pointer is released over gets its drop triggers, as in Unity.
+            var over = Engine.PointerOver;
+            if (_dragged && over && over.GetComponent<EventTrigger>() is { } trigger && trigger) trigger.OnDrop(Pointer(Input.mousePosition));
+            _dragged = false;
             if (!_touch)
             {
                 Input.SetMouseButton(0, false);

@@ -9,9 +9,9 @@ using UnityEngine.UI;
 namespace Residuum.UI
 {
     /// <summary>
-    /// Radial menu for a ZoomTile: one wedge per option, highlighted while hovered and run when
-    /// dragged onto. Child 0 holds the wedges; the other children are shown only while the menu is
-    /// open.
+    /// Radial menu for a ZoomTile: one wedge per option, highlighted while hovered and run when a
+    /// drag is released over it. Child 0 holds the wedges; the other children are shown only while
+    /// the menu is open.
     /// </summary>
     public class ContextMenu : MonoBehaviour
     {
@@ -126,9 +126,9 @@ namespace Residuum.UI
                 option.GetComponent<Image>().color = Color.gray;
                 option.gameObject.name = tile.ContextMenuOptions.Keys.ToArray()[i];
                 
-                // Options fire on drag, not click, so the pointer is released over the wedge it
-                // ends on.
-                var entry = new EventTrigger.Entry { eventID = EventTriggerType.Drag };
+                // Options fire on drop, when the pointer is released over the wedge a drag ends
+                // on, so a wedge passed over on the way runs nothing.
+                var entry = new EventTrigger.Entry { eventID = EventTriggerType.Drop };
                 entry.callback.AddListener(data =>
                 {
                     PickOption();

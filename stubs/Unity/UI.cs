@@ -108,7 +108,7 @@ namespace UnityEngine.EventSystems
         public GameObject gameObject { get; set; }
     }
 
-    public enum EventTriggerType { PointerDown = 2, PointerClick = 4, Drag = 5 }
+    public enum EventTriggerType { PointerDown = 2, PointerClick = 4, Drag = 5, Drop = 6 }
 
     public class EventTrigger : MonoBehaviour
     {
@@ -129,6 +129,7 @@ namespace UnityEngine.EventSystems
 
         public virtual void OnPointerDown(PointerEventData eventData) => Execute(EventTriggerType.PointerDown, eventData);
         public virtual void OnDrag(PointerEventData eventData) => Execute(EventTriggerType.Drag, eventData);
+        public virtual void OnDrop(PointerEventData eventData) => Execute(EventTriggerType.Drop, eventData);
     }
 }
 

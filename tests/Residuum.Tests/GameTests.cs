@@ -119,6 +119,11 @@ namespace Residuum.Tests
             Assert.Equal(new[] { "Construct" }, Wedges);
             session.Run("release", "press 10 10", "release");
 
+            // A wedge passed over on the way runs nothing; the release runs the one the drag ends on.
+            session.Run("press zoom 4 4", "drag Resources", "drag Incubate", "release");
+            Assert.NotEmpty(PuppetMaster.Minions);
+            Assert.False(Session.Overlay.poolMenu.gameObject.activeSelf);
+
             Session.Pick(session, Session.At(4, 4), "Resources");
             Assert.True(Session.Overlay.poolMenu.gameObject.activeSelf);
             session.Run("frames 1");
