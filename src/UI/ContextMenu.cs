@@ -106,16 +106,16 @@ namespace Residuum.UI
         {
             // Ignored while open, so a second tile cannot replace the options of the current one.
             if (_active) return;
-            zoomOverlay.locked = true;
             _activeTile = tile;
             
             // Only four wedge sprites are assumed; with more options nothing is built and the
-            // overlay stays locked.
+            // overlay is not locked.
             if (tile.ContextMenuOptions.Count > 4)
             {
                 Debug.Log("You cannot use more than 4 context menu options. Make a menu.");
                 return;
             }
+            zoomOverlay.locked = true;
 
             for (var i = 0; i < tile.ContextMenuOptions.Count; i++)
             {
