@@ -149,7 +149,7 @@ namespace Residuum.UI
                 {
                     if (transform.GetChild(i).GetComponent<Renderer>() && transform.GetChild(i).GetComponent<Renderer>().material.HasProperty("_Color"))
                         renderers.Add(transform.GetChild(i).GetComponent<Renderer>());
-                    if (transform.GetChild(i).childCount > 0)
+                    if (!transform.GetChild(i).GetComponent<Renderer>() && transform.GetChild(i).childCount > 0)
                         renderers = GetRenderers(transform.GetChild(i).transform, renderers);
                 }
             }
