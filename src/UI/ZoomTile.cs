@@ -422,10 +422,11 @@ namespace Residuum.UI
                                 foreach (var gameTile in overlay.tiles.SelectMany(row => row))
                                 {
                                     gameTile.GetComponent<Image>().color = Color.white;
+                                    if (gameTile.tile.structure is GeneratorBase feeding) feeding.CurrentPowered.Remove(tile);
                                 }
 
-                                // Clears the flag and removes the tile from the list of the
-                                // generator chosen in the electricity view.
+                                // Clears the flag and removes the tile from the lists of the
+                                // generators on this node and of the one chosen in the view.
                                 tile.structure.IsPowered = false;
                                 var generator = (GeneratorBase)(overlay.previousTile.structure);
                                 generator.CurrentPowered.Remove(tile);
@@ -476,12 +477,13 @@ namespace Residuum.UI
                                 foreach (var gameTile in overlay.tiles.SelectMany(row => row))
                                 {
                                     gameTile.GetComponent<Image>().color = Color.white;
+                                    if (gameTile.tile.structure is Structure.Pump feeding) feeding.UsingWaterList.Remove(tile);
                                 }
 
                                 tile.structure.UsingWater = false;
                                 var generator = (Structure.Pump)(overlay.previousTile.structure);
                                 // Like Disconnect for power, this also removes the tile from the
-                                // pump's list.
+                                // list of every pump on this node and of the chosen pump.
                                 generator.UsingWaterList.Remove(tile);
                                 _pipeOverlay = false;
                             });
