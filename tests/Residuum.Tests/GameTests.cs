@@ -88,6 +88,13 @@ namespace Residuum.Tests
             Assert.Empty(overlay.tiles);
             Assert.DoesNotContain(overlay.transform.Cast<Transform>(), t => t.GetComponent<ZoomTile>());
             Assert.Equal(Vector3.one, overlay.rectTransform.localScale);
+
+            // A tap while the tiles still slide in, or while Close still destroys them, opens nothing more.
+            session.Run("tap tile 4 4", "tap tile 4 4", "wait 2");
+            Assert.Equal(81, overlay.tiles.Sum(row => row.Count));
+            session.Run("click Close", "frames 10", "tap tile 4 4", "wait 2");
+            Assert.False(overlay.open);
+            Assert.Empty(overlay.tiles);
         }
 
         [Fact]
@@ -112,6 +119,11 @@ namespace Residuum.Tests
             session.Run($"press zoom {empty.position.x} {empty.position.y}");
             Assert.Equal(new[] { "Construct" }, Wedges);
             session.Run("release", "press 10 10", "release");
+
+            // A wedge passed over on the way runs nothing; the release runs the one the drag ends on.
+            session.Run("press zoom 4 4", "drag Resources", "drag Incubate", "release");
+            Assert.NotEmpty(PuppetMaster.Minions);
+            Assert.False(Session.Overlay.poolMenu.gameObject.activeSelf);
 
             Session.Pick(session, Session.At(4, 4), "Resources");
             Assert.True(Session.Overlay.poolMenu.gameObject.activeSelf);
