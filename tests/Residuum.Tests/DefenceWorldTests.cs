@@ -78,18 +78,20 @@ namespace Residuum.Tests
         {
             var session = Started();
             var tile = EmptyTile();
-            Place(session, tile, T.DirtMound);
+            Place(session, tile, T.KokiumTower);
             for (var i = 0; i < 30 && !tile.structure.IsConstructed; i++) session.Run("wait 5");
             session.Run("frames 2");
             Assert.Equal("Watch out! There are Gremlins coming for your resources!", Session.Note);
             Assert.True(PuppetMaster.CanGremlinsSpawn);
             Assert.Equal(3, PuppetMaster.Gremlins.Count);
 
-            // They walk to the tower and strike it (hiding its one marker) while it shoots them, one hit a second.
+            // They walk to the tower and strike it (a marker goes each ten) while it shoots them, one hit a
+            // second; its 80 health outlasts them.
             for (var i = 0; i < 60 && PuppetMaster.Gremlins.Count > 0; i++) session.Run("wait 1");
             Assert.Empty(PuppetMaster.Gremlins);
-            Assert.Equal(0, Shown(Markers(tile)));
-            Assert.Equal(T.DirtMound, tile.StructureType);
+            Assert.InRange(tile.structure.Health, 1, 79);
+            Assert.Equal((int)tile.structure.Health / 10, Shown(Markers(tile)));
+            Assert.Equal(T.KokiumTower, tile.StructureType);
         }
 
         [Fact]

@@ -14,7 +14,7 @@ namespace Residuum.Structure.Collector
         public override GameObject Prefab => Residuum.DirtHolePrefab;
         public override Sprite Sprite => Residuum.DirtHoleSprite;
         public override Dictionary<Inventory.Type, int> ResourceCost => new Dictionary<Inventory.Type, int>();
-        public override float Health => 20;
+        public override float Health => _health;
 
         public override void Start()
         {

@@ -18,7 +18,7 @@ namespace Residuum.Structure.House {
 			}
 		}
 
-		public override float Health => 10;
+		public override float Health => _health;
 
 		public override void Start() {
 			Minions      = new List<Minion>();

@@ -20,7 +20,7 @@ namespace Residuum.Structure.House {
 			}
 		}
 
-		public override float                       Health      => 20;
+		public override float                       Health      => _health;
 
 		public override void Start() {
 			Minions      = new List<Minion>();

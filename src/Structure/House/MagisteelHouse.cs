@@ -17,6 +17,6 @@ namespace Residuum.Structure.House {
 			_mainCamera = Camera.main;
 		}
 
-		public override float Health => 80;
+		public override float Health => _health;
 	}
 }

@@ -10,7 +10,7 @@ namespace Residuum.Structure.House {
 		public override GameObject Prefab => Residuum.ReinforcedHousePrefab;
 		public override Sprite     Sprite => Residuum.ReinforcedHouseSprite;
 
-		public override float Health => 50;
+		public override float Health => _health;
 
 		public override Dictionary<Inventory.Type, int> ResourceCost {
 			get {

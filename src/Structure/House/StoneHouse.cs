@@ -19,7 +19,7 @@ namespace Residuum.Structure.House {
 			}
 		}
 
-		public override float                       Health      => 30;
+		public override float                       Health      => _health;
 
 		public override void Start() {
 			Minions      = new List<Minion>();

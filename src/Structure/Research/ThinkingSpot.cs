@@ -15,7 +15,7 @@ namespace Residuum.Structure.Research {
 
 		public override          bool       IsConstructed         { get; set; }
 
-		public override          float      Health                => 100;
+		public override          float      Health                => _health;
 
 		public override Dictionary<Inventory.Type, int> ResourceCost {
 			get {

@@ -16,7 +16,7 @@ namespace Residuum.Structure.Tower
         /// <summary>
         /// 10 health gives 1 marker.
         /// </summary>
-        public override float Health => 10;
+        public override float Health => _health;
 
         public override void Start()
         {

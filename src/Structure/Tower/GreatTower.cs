@@ -19,7 +19,7 @@ namespace Residuum.Structure.Tower
         /// <summary>
         /// 40 health gives 4 markers. The cost totals 4500 units.
         /// </summary>
-        public override float Health => 40;
+        public override float Health => _health;
 
         public override void Start()
         {

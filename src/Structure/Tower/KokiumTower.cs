@@ -11,7 +11,7 @@ namespace Residuum.Structure.Tower
         /// <summary>
         /// No cost override in this file.
         /// </summary>
-        public override float Health => 80;
+        public override float Health => _health;
 
         public override void Start()
         {

@@ -17,7 +17,7 @@ namespace Residuum.Structure.Tower
         /// <summary>
         /// The cost totals 9000 units; 50 health gives 5 markers.
         /// </summary>
-        public override float Health => 50;
+        public override float Health => _health;
 
         public override void Start()
         {

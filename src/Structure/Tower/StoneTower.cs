@@ -18,7 +18,7 @@ namespace Residuum.Structure.Tower
         /// <summary>
         /// 30 health gives 3 markers. The cost totals 2100 units.
         /// </summary>
-        public override float Health => 30;
+        public override float Health => _health;
 
         public override void Start()
         {

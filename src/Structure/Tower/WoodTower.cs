@@ -19,7 +19,7 @@ namespace Residuum.Structure.Tower {
 			}
 		}
 
-		public override float Health => 20;
+		public override float Health => _health;
 
 		/// <summary>
 		/// The main camera must be cached here, because Update faces the display toward it.
