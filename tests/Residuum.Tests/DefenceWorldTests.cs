@@ -357,6 +357,23 @@ namespace Residuum.Tests
                 tile.structure.Health = 0;
                 Assert.Equal(T.Nothing, tile.StructureType);
             }
+
+            // Strikes of Health -= 10 hide a marker each and clear the tile at zero: a crafting station
+            // (its base's Start is empty), a Magisteel House (its Start stores 50) and a tower.
+            foreach (var type in new[] { T.Crafter1, T.MagisteelHouse, T.WoodTower })
+            {
+                tile = EmptyTile();
+                Place(session, tile, type);
+                Finish(session, tile);
+                markers = Markers(tile);
+                for (var shown = Shown(markers); shown > 0; shown--)
+                {
+                    Assert.Equal(type, tile.StructureType);
+                    tile.structure.Health -= 10;
+                    Assert.Equal(shown - 1, Shown(markers));
+                }
+                Assert.Equal(T.Nothing, tile.StructureType);
+            }
         }
 
         [Fact]

@@ -69,10 +69,11 @@ namespace Residuum.Structure.ArcFurnace {
         };
         
         /// <summary>
-        /// These getter-only overrides hide the base setter path, so reads give a fixed value and
-        /// the image logic does not run through them.
+        /// Reads the stored health; writes go through the base setter, which hides the markers.
         /// </summary>
-        public override float Health { get => 40f; }
+        public override float Health { get => _health; }
+
+        public override void Start() { Health = 40f; }
     }
 
     public class AdvancedElectricalArcFurnace : ArcFurnaceBase

@@ -11,6 +11,11 @@ namespace Residuum.Structure.Crafter
         public override string Name => "Advanced Crafting Station";
         public override GameObject Prefab => Residuum.CraftingStation2Prefab;
         public override Sprite Sprite => Residuum.CraftingStation2Sprite;
-        public override float Health => 40;
+        public override float Health => _health;
+
+        public override void Start()
+        {
+            Health = 40;
+        }
     }
 }

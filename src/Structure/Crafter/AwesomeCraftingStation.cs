@@ -10,6 +10,11 @@ namespace Residuum.Structure.Crafter
         public override string Name => "Awesome Crafting Station";
         public override GameObject Prefab => Residuum.CraftingStation4Prefab;
         public override Sprite Sprite => Residuum.CraftingStation4Sprite;
-        public override float Health => 60;
+        public override float Health => _health;
+
+        public override void Start()
+        {
+            Health = 60;
+        }
     }
 }

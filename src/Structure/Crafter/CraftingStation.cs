@@ -10,6 +10,11 @@ namespace Residuum.Structure.Crafter
         public override string Name => "Crafting Station";
         public override GameObject Prefab => Residuum.CraftingStationPrefab;
         public override Sprite Sprite => Residuum.CraftingStationSprite;
-        public override float Health => 20;
+        public override float Health => _health;
+
+        public override void Start()
+        {
+            Health = 20;
+        }
     }
 }

@@ -10,6 +10,11 @@ namespace Residuum.Structure.Crafter
         public override string Name => "Improved Crafting Station";
         public override GameObject Prefab => Residuum.CraftingStation3Prefab;
         public override Sprite Sprite => Residuum.CraftingStation3Sprite;
-        public override float Health => 50;
+        public override float Health => _health;
+
+        public override void Start()
+        {
+            Health = 50;
+        }
     }
 }
