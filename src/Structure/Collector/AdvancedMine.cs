@@ -21,10 +21,11 @@ namespace Residuum.Structure.Collector
             {Inventory.Type.Gold, 2500},
             {Inventory.Type.Lead, 2500},
         };
-        public override float Health => 50;
+        public override float Health => _health;
 
         public override void Start()
         {
+            Health = 50;
             CanBePowered = true;
             MaxInventory = 50;
             CollectionRate = 2;

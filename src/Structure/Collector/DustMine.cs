@@ -19,10 +19,11 @@ namespace Residuum.Structure.Collector
                 {Inventory.Type.Wood, 200},
                 {Inventory.Type.Stone, 1000},
             };
-        public override float Health => 30;
+        public override float Health => _health;
 
         public override void Start()
         {
+            Health = 30;
             CanBePowered = false;
             MaxInventory = 50;
             CollectionRate = 5;

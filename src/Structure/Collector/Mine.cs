@@ -16,7 +16,7 @@ namespace Residuum.Structure.Collector
             {Inventory.Type.Wood, 500},
             {Inventory.Type.Stone, 500}
         };
-        public override float Health => 35;
+        public override float Health => _health;
 
         /// <summary>
         /// Powered mine that holds up to 30 and adds 2 every 4 seconds. GatheredResource is not set
@@ -24,6 +24,7 @@ namespace Residuum.Structure.Collector
         /// </summary>
         public override void Start()
         {
+            Health = 35;
             CanBePowered = true;
             MaxInventory = 30;
             CollectionRate = 2;

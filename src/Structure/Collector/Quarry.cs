@@ -17,7 +17,7 @@ namespace Residuum.Structure.Collector {
             { Inventory.Type.Wood, 1000 }
         };
 
-        public override float Health { get => 35; }
+        public override float Health { get => _health; }
 
         /// <summary>
         /// The animator is only taken when the prefab carries one, so a prefab without it keeps the
@@ -29,6 +29,7 @@ namespace Residuum.Structure.Collector {
                 _animator = InstantiatedPrefab.GetComponent<Animator>();
             }
             
+            Health = 35;
             CanBePowered = false;
             MaxInventory = 100;
             CollectionRate = 1;

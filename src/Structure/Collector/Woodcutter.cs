@@ -19,13 +19,14 @@ namespace Residuum.Structure.Collector
             {Inventory.Type.Wood, 25}
         };
 
-        public override float Health { get => 30f; }
+        public override float Health { get => _health; }
 
         /// <summary>
         /// Unlike the quarry, no animator is looked up here.
         /// </summary>
         public override void Start()
         {
+            Health = 30;
             CanBePowered = false;
             MaxInventory = 50;
             CollectionRate = 2;

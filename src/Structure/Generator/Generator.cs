@@ -20,13 +20,14 @@ namespace Residuum.Structure.Generator {
 			}
 		}
 
-		public override float Health => 30;
+		public override float Health => _health;
 		
 
 		/// <summary>
 		/// CurrentPowered must be created here before any tile is added to it.
 		/// </summary>
 		public override void Start() {
+			Health         = 30;
 			CurrentPowered = new List<Tile>();
 			MaxFuel        = 30;
 			RequiresFuel   = true;

@@ -24,10 +24,11 @@ namespace Residuum.Structure.Generator
         };
 
 
-        public override float Health  => 50;
+        public override float Health  => _health;
         
         public override void Start()
         {
+            Health = 50;
             CurrentPowered = new List<Tile>();
             // DelayTime is left at 0, so the water check runs every frame.
             MaxPowered = 2;

@@ -19,10 +19,11 @@ namespace Residuum.Structure.Generator
             {Inventory.Type.Dirt, 100},
         };
 
-        public override float Health => 10;
+        public override float Health => _health;
 
         public override void Start()
         {
+            Health = 10;
             CurrentPowered = new List<Tile>();
             MaxFuel = 30;
             RequiresFuel = true;

@@ -22,13 +22,14 @@ namespace Residuum.Structure.Smelter {
 			}
 		}
 
-		public override float Health => 60;
+		public override float Health => _health;
 
 		/// <summary>
 		/// A fresh Inventory with reloaded dictionaries is needed before Update indexes smelterInv
 		/// by resource type.
 		/// </summary>
 		public override void Start() {
+			Health        = 60;
 			maxInventory  = 500;
 			delayTime     = 4f;
 			smelterInv    = new Inventory();

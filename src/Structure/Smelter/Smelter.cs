@@ -22,12 +22,13 @@ namespace Residuum.Structure.Smelter {
 			}
 		}
 
-		public override float Health => 40;
+		public override float Health => _health;
 
 		/// <summary>
 		/// At 8 s per item and 5 items per Dust, one Dust lasts about 40 s of steady running.
 		/// </summary>
 		public override void Start() {
+			Health        = 40;
 			MaxFuel=10;
 			maxInventory  = 20;
 			delayTime     = 8f;

@@ -16,10 +16,11 @@ namespace Residuum.Structure.Wall
         /// <summary>
         /// 15 health gives 2 health markers.
         /// </summary>
-        public override float Health => 15;
+        public override float Health => _health;
 
         public override void Start()
         {
+            Health = 15;
             // The corner prefab has to be set before CheckCorner, which may swap the model for it.
             CornerPrefab = Residuum.DirtWallCornerPrefab;
             CheckCorner();

@@ -15,10 +15,11 @@ namespace Residuum.Structure.Wall
         /// <summary>
         /// Labelled "Wood Wall" to players; 25 health gives 3 markers.
         /// </summary>
-        public override float Health => 25;
+        public override float Health => _health;
 
         public override void Start()
         {
+            Health = 25;
             // Set before CheckCorner so a corner can be built from it.
             CornerPrefab = Residuum.WoodWallConnectorPrefab;
             CheckCorner();

@@ -23,10 +23,11 @@ namespace Residuum.Structure.Wall
         /// <summary>
         /// 60 health gives 6 markers.
         /// </summary>
-        public override float Health => 60;
+        public override float Health => _health;
         
         public override void Start()
         {
+            Health = 60;
             CornerPrefab = Residuum.GreatWallConnectorPrefab;
             CheckCorner();
             _mainCamera = Camera.main;

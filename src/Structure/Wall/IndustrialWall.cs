@@ -22,10 +22,11 @@ namespace Residuum.Structure.Wall
         /// <summary>
         /// 70 health gives 7 health markers.
         /// </summary>
-        public override float Health => 70;
+        public override float Health => _health;
         
         public override void Start()
         {
+            Health = 70;
             CornerPrefab = Residuum.IndustrialWallConnectorPrefab;
             CheckCorner();
             _mainCamera = Camera.main;

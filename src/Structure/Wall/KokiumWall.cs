@@ -14,10 +14,11 @@ namespace Residuum.Structure.Wall
         /// <summary>
         /// 100 health gives 10 markers.
         /// </summary>
-        public override float Health => 100;
+        public override float Health => _health;
         
         public override void Start()
         {
+            Health = 100;
             CornerPrefab = Residuum.KokiumWallConnectorPrefab;
             CheckCorner();
             _mainCamera = Camera.main;

@@ -15,10 +15,11 @@ namespace Residuum.Structure.Wall
         /// <summary>
         /// 35 health gives 4 markers.
         /// </summary>
-        public override float Health => 35;
+        public override float Health => _health;
 
         public override void Start()
         {
+            Health = 35;
             // Needed before CheckCorner in case neighbouring walls make this tile a corner.
             CornerPrefab = Residuum.StoneWallConnectorPrefab;
             CheckCorner();
