@@ -40,7 +40,7 @@ namespace Residuum.Structure.ArcFurnace {
                 if (_health > value && value % 1 == 0)
                 {
                     // Values of ten times the HealthImages count or more fall outside the array.
-                    HealthImages[(int)value / 10].SetActive(false);
+                    HealthImages[Math.Max((int)value / 10, 0)].SetActive(false);
                 }
 
                 _health = value;

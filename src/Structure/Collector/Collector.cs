@@ -47,7 +47,7 @@ namespace Residuum.Structure.Collector
                 //Used for when building/object takes hit
                 if (_health > value && value % 1 == 0)
                 {
-                    HealthImages[(int) value / 10].SetActive(false);
+                    HealthImages[System.Math.Max((int) value / 10, 0)].SetActive(false);
                 }
 
                 _health = value;

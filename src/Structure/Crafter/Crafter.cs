@@ -53,7 +53,7 @@ namespace Residuum.Structure.Crafter
                 //Used for when building/object takes hit
                 if (_health > value && value % 1 == 0)
                 {
-                    HealthImages[(int) value / 10].SetActive(false);
+                    HealthImages[System.Math.Max((int) value / 10, 0)].SetActive(false);
                 }
 
                 _health = value;

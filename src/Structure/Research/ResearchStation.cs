@@ -34,7 +34,7 @@ namespace Residuum.Structure.Research {
 			get => _health;
 			set {
 				if (_health > value && value % 1 == 0) {
-					HealthImages[(int) value / 10].SetActive(false);
+					HealthImages[System.Math.Max((int) value / 10, 0)].SetActive(false);
 				}
 
 				_health = value;
