@@ -40,7 +40,7 @@ namespace Residuum.Structure.ArcFurnace {
                 if (_health > value && value % 1 == 0)
                 {
                     // Values of ten times the HealthImages count or more fall outside the array.
-                    HealthImages[(int)value / 10].SetActive(false);
+                    HealthImages[Math.Max((int)value / 10, 0)].SetActive(false);
                 }
 
                 _health = value;
@@ -69,10 +69,11 @@ namespace Residuum.Structure.ArcFurnace {
         };
         
         /// <summary>
-        /// These getter-only overrides hide the base setter path, so reads give a fixed value and
-        /// the image logic does not run through them.
+        /// Reads the stored health; writes go through the base setter, which hides the markers.
         /// </summary>
-        public override float Health { get => 40f; }
+        public override float Health { get => _health; }
+
+        public override void Start() { Health = 40f; }
     }
 
     public class AdvancedElectricalArcFurnace : ArcFurnaceBase
