@@ -129,7 +129,7 @@ namespace Residuum
                 Debug.Log("Number of gremlins is higher than gremlins that exist!");
                 return new List<GameObject>();
             }
-            var minious = new List<GameObject>();
+            var chosenMinions = new List<GameObject>();
             var hit = new List<int>();
             for (var i = 0; i < numberOfMinions; i++)
             {
@@ -138,7 +138,7 @@ namespace Residuum
                 {
                     Minions[nextNum].GetComponent<Minion>().MoveTo(tile);
                     hit.Add(nextNum);
-                    minious.Add(Minions[nextNum]);
+                    chosenMinions.Add(Minions[nextNum]);
                 }
                 else
                 {
@@ -147,7 +147,7 @@ namespace Residuum
                 }
             }
 
-            return minious;
+            return chosenMinions;
         }
 
         /// <summary>
