@@ -367,17 +367,17 @@ namespace Residuum
                 // (3,3) to (5,5). The centre is skipped by the distance > 0 test.
                 if(this.structure.BufferSize >= 1)
                 {
-                    var pls = node.tiles
+                    var bufferTiles = node.tiles
                         .SelectMany(row => row, (row, tile) => new { row, tile })
                         .Select(a => new { a, distance = (int) Math.Max(Math.Abs(position.x - a.tile.position.x), Math.Abs(position.y - a.tile.position.y)) })
                         .Where(a => (a.distance <= this.structure.BufferSize) && a.distance > 0)
                         .Select(a => a.a.tile);
 
-                    foreach (Tile tilez in pls)
+                    foreach (Tile bufferTile in bufferTiles)
                     {
                         // This runs the setter again on each surrounding tile, wiping whatever
                         // they held.
-                        tilez.StructureType = global::Residuum.Structure.Structure.Type.Extension;
+                        bufferTile.StructureType = global::Residuum.Structure.Structure.Type.Extension;
                     }
                 }
                 // Keeps one entry per tile, so the dictionary always points at the current
