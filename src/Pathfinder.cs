@@ -118,11 +118,11 @@ namespace Residuum {
         /// node without a tile counts as being at the origin.
         /// </summary>
         public static float Heuristic(Graph.Node start, Graph.Node end, float averageStepCost, float minimumStepCost, float expectedMaximumPathLength) {
-            var max = start.Tile != null ? start.Tile.position : Vector2.zero;
-            var last = end.Tile != null ? end.Tile.position : Vector2.zero;
+            var startPosition = start.Tile != null ? start.Tile.position : Vector2.zero;
+            var endPosition = end.Tile != null ? end.Tile.position : Vector2.zero;
             var effectiveMinimumStepCost = minimumStepCost / expectedMaximumPathLength;
 
-            return averageStepCost * (Math.Abs(max.x - last.x) + Math.Abs(max.y - last.y)) * (1f + effectiveMinimumStepCost);
+            return averageStepCost * (Math.Abs(startPosition.x - endPosition.x) + Math.Abs(startPosition.y - endPosition.y)) * (1f + effectiveMinimumStepCost);
         }
 
         public static Graph GlobalGraph = new Graph();
