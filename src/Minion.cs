@@ -154,19 +154,19 @@ namespace Residuum
             // adds to the last waypoint.
             while (Mathf.Abs(Vector3.Distance(transform.position, tile.transform.position)) > 0.04f)
                 yield return new WaitForFixedUpdate();
-            var residuumCount = 0;
+            var sameTypeCount = 0;
             // The last-of-a-kind guard applies only while a single map section exists.
             if (_mainGO.GetComponent<Interaction.Interaction>().nodes.Count == 1)
             {
                 foreach (var list in tile.node.tiles)
-                foreach (var tile1 in list)
-                    if (tile1.StructureType == tile.StructureType)
-                        residuumCount++;
+                foreach (var nodeTile in list)
+                    if (nodeTile.StructureType == tile.StructureType)
+                        sameTypeCount++;
             }
 
             // A count of 1 means this tile holds the only structure of its type in the section, so
             // it may not be removed.
-            if (residuumCount == 1)
+            if (sameTypeCount == 1)
             {
                 NotificationHandler.Notify("You need at least one of each resource on the starting node.");
                 CurrentTask = null;
@@ -181,9 +181,9 @@ namespace Residuum
                 yield return new WaitForFixedUpdate();
                 foreach (var rend in renderers)
                 {
-                    var mat = rend.material.color;
-                    mat[3] = alpha;
-                    rend.material.color = mat;
+                    var color = rend.material.color;
+                    color[3] = alpha;
+                    rend.material.color = color;
                 }
             }
 
