@@ -606,12 +606,12 @@ namespace Residuum.Structure
             // This type is used only when every count is zero. The <= 0 check below then stops the
             // move.
             var type = Inventory.Type.Dirt;
-            var small = 0;
+            var largest = 0;
             foreach (var resources in _receivedFrom.Inventory.ItemValue)
-                if (resources.Value > small)
+                if (resources.Value > largest)
                 {
                     type = resources.Key;
-                    small = resources.Value;
+                    largest = resources.Value;
                 }
 
             _movedItem = type;
@@ -633,12 +633,12 @@ namespace Residuum.Structure
             {
                 //gets the biggest resource from tile inventory to _movedItem
                 var type = Inventory.Type.Dirt;
-                var small = 0;
+                var largest = 0;
                 foreach (var resources in Tile.Inventory.ItemValue)
-                    if (resources.Value > small)
+                    if (resources.Value > largest)
                     {
                         type = resources.Key;
-                        small = resources.Value;
+                        largest = resources.Value;
                     }
 
                 _movedItem = type;
