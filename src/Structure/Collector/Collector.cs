@@ -34,8 +34,7 @@ namespace Residuum.Structure.Collector
 
         public override T Self<T>()
         {
-            SelfReturner returner = new SelfReturner(this);
-            return returner.GetSelf<T>();
+            return new SelfReturner(this).GetSelf<T>();
         }
 
 

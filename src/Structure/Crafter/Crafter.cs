@@ -36,8 +36,7 @@ namespace Residuum.Structure.Crafter
 
         public override T Self<T>()
         {
-            SelfReturner returner = new SelfReturner(this);
-            return returner.GetSelf<T>();
+            return new SelfReturner(this).GetSelf<T>();
         }
 
 

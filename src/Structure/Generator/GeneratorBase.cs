@@ -41,8 +41,7 @@ namespace Residuum.Structure.Generator
 
         public override T Self<T>()
         {
-            SelfReturner returner = new SelfReturner(this);
-            return returner.GetSelf<T>();
+            return new SelfReturner(this).GetSelf<T>();
         }
 
 
