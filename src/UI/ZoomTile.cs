@@ -349,9 +349,9 @@ namespace Residuum.UI
                                     else if (gameTile.tile.structure.CanUseWater && gameTile.tile.structure.UsingWater)
                                     {
                                         gameTile.GetComponent<Image>().color = Color.yellow;
-                                        var generator = (Structure.Pump)(tile.structure);
+                                        var pump = (Structure.Pump)(tile.structure);
                                         
-                                        if (generator.UsingWaterList.Contains(gameTile.tile))
+                                        if (pump.UsingWaterList.Contains(gameTile.tile))
                                         {
                                             gameTile.GetComponent<Image>().color = Color.blue;
                                         }
@@ -464,8 +464,8 @@ namespace Residuum.UI
                                 tile.structure.UsingWater = true;
                                 // previousTile still holds the pump chosen in the piping view, so
                                 // this cast assumes that view is active.
-                                var generator = (Structure.Pump)(overlay.previousTile.structure);
-                                generator.UsingWaterList.Add(tile);
+                                var pump = (Structure.Pump)(overlay.previousTile.structure);
+                                pump.UsingWaterList.Add(tile);
                                 _pipeOverlay = false;
                             });
                         }
@@ -481,10 +481,10 @@ namespace Residuum.UI
                                 }
 
                                 tile.structure.UsingWater = false;
-                                var generator = (Structure.Pump)(overlay.previousTile.structure);
+                                var pump = (Structure.Pump)(overlay.previousTile.structure);
                                 // Like Disconnect for power, this also removes the tile from the
                                 // list of every pump on this node and of the chosen pump.
-                                generator.UsingWaterList.Remove(tile);
+                                pump.UsingWaterList.Remove(tile);
                                 _pipeOverlay = false;
                             });
                         }
