@@ -173,7 +173,7 @@ namespace Residuum.Player
             close.gameObject.SetActive(false);
             overlay.closeButton = close.gameObject;
 
-            Btn("Save & Exit", canvasTransform, w - 100, h - 20, Call(saveExit, nameof(SaveExit.RawrXD)));
+            Btn("Save & Exit", canvasTransform, w - 100, h - 20, Call(saveExit, nameof(SaveExit.SaveAndExit)));
             var debugMenu = Widget("Debug Menu", canvasTransform, w - 100, h - 80);
             Btn("Allow Gremlins", debugMenu.transform, w - 100, h - 80, Call(main, nameof(Main.AllowGremlinSpawn)));
             debugMenu.SetActive(false);

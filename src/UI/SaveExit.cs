@@ -10,7 +10,7 @@ namespace Residuum.UI
         /// <summary>
         /// Saves the interaction nodes before the scene load, since leaving the scene drops them.
         /// </summary>
-        public void RawrXD()
+        public void SaveAndExit()
         {
             Data.Save(interaction.nodes);
             SceneManager.LoadScene("Menu");
