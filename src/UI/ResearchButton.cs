@@ -32,7 +32,7 @@ namespace Residuum.UI
             researchMenu.SetData(technology, _animator, image.sprite, nameText.text, residuumCost, descriptionText);
         }
 
-        public void SetDeniedBoolllllllllllllllllllllllllllllllllll()
+        public void SetDeniedBool()
         {
             // Clears the denied flag so the animation can play again.
             _animator.SetBool(IsDenied, false);
