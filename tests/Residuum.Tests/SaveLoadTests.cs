@@ -148,6 +148,8 @@ namespace Residuum.Tests
 
             Session.Pick(session, Session.At(7, 7), "Sift");
             Session.Pick(session, Session.At(7, 7), "Sift");
+            // A minion takes a task on a fixed step; one frame in six holds none, two frames always one.
+            session.Run("frames 2");
             Assert.Empty(TaskQueue.Tasks);
 
             session.Run("click Save & Exit");
