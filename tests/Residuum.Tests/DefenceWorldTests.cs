@@ -26,14 +26,8 @@ namespace Residuum.Tests
 
         private static Node FirstNode => Session.Interaction.nodes[0];
 
-        /// <summary>An empty tile (x, y) of the first node whose listed neighbours are empty too.</summary>
-        private static Tile EmptyTile(params (int dx, int dy)[] around)
-        {
-            var tiles = FirstNode.tiles;
-            bool Empty(int x, int y) => x >= 0 && y >= 0 && x < tiles.Count && y < tiles.Count && tiles[x][y].StructureType == T.Nothing;
-            return tiles.SelectMany(c => c).First(t => Empty((int)t.position.x, (int)t.position.y)
-                && around.All(d => Empty((int)t.position.x + d.dx, (int)t.position.y + d.dy)));
-        }
+        /// <summary>The first empty tile of the first node.</summary>
+        private static Tile EmptyTile() => FirstNode.tiles.SelectMany(c => c).First(t => t.StructureType == T.Nothing);
 
         private static Tile At(Tile t, int dx, int dy) => t.node.tiles[(int)t.position.x + dx][(int)t.position.y + dy];
 
@@ -98,7 +92,9 @@ namespace Residuum.Tests
         public void WallsBesideWallsTurnAndJoinIntoConnectors()
         {
             var session = Started();
-            var a = EmptyTile((1, 0), (0, 1));
+            // Three tiles the random map may hold resources on, cleared as the game clears a tile.
+            var a = FirstNode.tiles[1][4];
+            foreach (var tile in new[] { a, At(a, 1, 0), At(a, 0, 1) }) tile.StructureType = T.Nothing;
             Place(session, a, T.DirtWall);
             Place(session, At(a, 1, 0), T.DirtWall);
             Assert.Equal("DirtWall(Clone)", a.structure.InstantiatedPrefab.name);
