@@ -26,9 +26,6 @@ namespace Residuum.Tests
 
         private static Node FirstNode => Session.Interaction.nodes[0];
 
-        /// <summary>The first empty tile of the first node.</summary>
-        private static Tile EmptyTile() => FirstNode.tiles.SelectMany(c => c).First(t => t.StructureType == T.Nothing);
-
         private static Tile At(Tile t, int dx, int dy) => t.node.tiles[(int)t.position.x + dx][(int)t.position.y + dy];
 
         /// <summary>Builds TYPE on the tile through the zoom overlay's Build option and the building menu.</summary>
@@ -71,7 +68,7 @@ namespace Residuum.Tests
         public void FirstTowerWarnsSendsThreeGremlinsAndShootsThemDown()
         {
             var session = Started();
-            var tile = EmptyTile();
+            var tile = Session.EmptyTile;
             Place(session, tile, T.KokiumTower);
             for (var i = 0; i < 30 && !tile.structure.IsConstructed; i++) session.Run("wait 5");
             session.Run("frames 2");
@@ -112,7 +109,7 @@ namespace Residuum.Tests
         public void MonolithsNewNodeIsPlacedAndGetsItsOwnOverlay()
         {
             var session = Started();
-            var tile = EmptyTile();
+            var tile = Session.EmptyTile;
             Place(session, tile, T.Monolith);
             Finish(session, tile);
             session.Run("tap tile 4 4", "wait 2", $"press zoom {tile.position.x} {tile.position.y}", "drag New Node", "release", "wait 2");
@@ -349,7 +346,7 @@ namespace Residuum.Tests
             hut.structure.Health -= 1;
             Assert.Equal(0, Shown(Markers(hut)));
 
-            var tile = EmptyTile();
+            var tile = Session.EmptyTile;
             var (i, j) = ((int)tile.position.x, (int)tile.position.y);
             tile.StructureType = T.StoneTower;
             session.Run("click Save & Exit");
@@ -365,7 +362,7 @@ namespace Residuum.Tests
         public void StructureHealthHidesMarkersByTensAndAtZeroClearsTheTile()
         {
             var session = Started();
-            var tile = EmptyTile();
+            var tile = Session.EmptyTile;
             Place(session, tile, T.StoneTower);
             Finish(session, tile);
             var markers = Markers(tile);
@@ -383,7 +380,7 @@ namespace Residuum.Tests
             // A belt, a Monolith and a Teleporter have no markers: a strike only lowers their health.
             foreach (var type in new[] { T.ConveyorBelt, T.Monolith, T.Teleporter })
             {
-                tile = EmptyTile();
+                tile = Session.EmptyTile;
                 Place(session, tile, type);
                 Finish(session, tile);
                 tile.structure.Health -= 10;
@@ -396,7 +393,7 @@ namespace Residuum.Tests
             // (its base's Start is empty), a Magisteel House (its Start stores 50) and a tower.
             foreach (var type in new[] { T.Crafter1, T.MagisteelHouse, T.WoodTower })
             {
-                tile = EmptyTile();
+                tile = Session.EmptyTile;
                 Place(session, tile, type);
                 Finish(session, tile);
                 markers = Markers(tile);
@@ -412,7 +409,7 @@ namespace Residuum.Tests
             // A Farm, a Fire and the pool have no markers: a drop to -10 clears the tile all the same.
             foreach (var type in new[] { T.Farm, T.Fire })
             {
-                tile = EmptyTile();
+                tile = Session.EmptyTile;
                 tile.StructureType = type;
                 tile.structure.Health = -10;
                 Assert.Equal(T.Nothing, tile.StructureType);
@@ -425,7 +422,7 @@ namespace Residuum.Tests
         public void TowerShootsTheNearestGremlinWithinReachOnceASecond()
         {
             var session = Started();
-            var tile = EmptyTile();
+            var tile = Session.EmptyTile;
             Place(session, tile, T.WoodTower);
             Finish(session, tile);
             session.Run("frames 3"); // the first tower's own wave has picked its three
